@@ -85,7 +85,7 @@ public class AutopilotPlus : MonoBehaviour
         // the next.
         if (Vector3.Angle(currentPoint.point.tr.forward, _wayToWaypoint) > 90f)
         {
-            currentPoint = currentPoint.point.GetNextWaypoint();
+            currentPoint = currentPoint.point.GetNextWaypoint(0);
             _t = 0;
         }
         else

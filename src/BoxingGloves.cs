@@ -43,7 +43,7 @@ public class BoxingGloves : LevelItemBase {
 		exploder = GetComponent<IB_Explosion>();
 
 		// With particle effects off, explosions is empty, so the play loop later does nothing.
-		if (GraphicsSetup.instance.ParticleEffects != SBS_ParticleEffects.off)
+		if (GraphicsSetup.instance.ParticleEffects != GraphicsSetup.QualitySetting.low)
 		{
 			GameObject left = Instantiate(explosionEffect);
 			// Each effect copy sits 2 units ahead of the item and distance to one side. It is

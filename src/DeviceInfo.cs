@@ -63,7 +63,7 @@ public class DeviceInfo : MonoBehaviour
 	{
 		// Only local cup and single-match races are measured. A call while tracking is ignored, so
 		// only one coroutine runs at a time.
-		if (setup.networkType != RaceSetupVO.OnlineType.Local) return;
+		if (setup.networkType != WK_NetworkInfo.NetworkTypes.singleplayer && setup.networkType != WK_NetworkInfo.NetworkTypes.splitScreen) return;
 		if (setup.gameMode != RaceSetupVO.GameMode.Cup && setup.gameMode != RaceSetupVO.GameMode.SingleMatch) return;
 		if (trackingGameround) return;
 
@@ -109,7 +109,7 @@ public class DeviceInfo : MonoBehaviour
 		// saved.
 		if (fpsDuringGame.Count < 30/trackingInterval) return;
 
-		List<float> sortedValues = fpsDuringGame.SortFloatList();
+		List<float> sortedValues = Toolbox.SortFloatList(fpsDuringGame);
 		
 		// Calculate lower threshold fps: avg fps over 20% lowest fps
 		int numToCheck =  Mathf.FloorToInt(sortedValues.Count * 0.2f);

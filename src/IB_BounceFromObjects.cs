@@ -55,7 +55,7 @@ public class IB_BounceFromObjects : ItemBehaviour {
                 // The speed after the bounce is the old speed times reflectionMultiplyer.
                 rb.velocity = reflection.normalized * reflectionMultiplyer * rb.velocity.magnitude;
 
-                itemBase.PlaySoundeffect(bounceSound);
+                itemBase.PlaySoundeffect(bounceSound, false);
                 if (onBounce != null) {
                     onBounce();
                 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using TR;
 using InControl;
 using System.Collections.Generic;
 

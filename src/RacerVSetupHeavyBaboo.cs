@@ -5,12 +5,12 @@ using UnityEngine;
 /// </summary>
 public class RacerVSetupHeavyBaboo : RacerVSetup
 {
-    public RacerVSetupHeavyBaboo(RacerVSetup.RaceSpeed speed) : base(speed)
+    public RacerVSetupHeavyBaboo(RaceSpeed speed) : base(speed)
     {
         this.SetVariables(speed);
     }
 
-    public override void SetVariables(RacerVSetup.RaceSpeed speed)
+    public override void SetVariables(RaceSpeed speed)
     {
         // Each multiplier applies to the base value for this speed, so this call has to run first.
         base.SetVariables(speed);

@@ -5,12 +5,12 @@ using UnityEngine;
 /// </summary>
 public class RacerVSetupHeavyMigo : RacerVSetup
 {
-    public RacerVSetupHeavyMigo(RacerVSetup.RaceSpeed speed) : base(speed)
+    public RacerVSetupHeavyMigo(RaceSpeed speed) : base(speed)
     {
         this.SetVariables(speed);
     }
 
-    public override void SetVariables(RacerVSetup.RaceSpeed speed)
+    public override void SetVariables(RaceSpeed speed)
     {
         // Base tuning for the race speed must be in place before these factors scale it.
         base.SetVariables(speed);

@@ -6,12 +6,12 @@ using UnityEngine;
 /// </summary>
 public class RacerVSetupLightIon : RacerVSetup
 {
-    public RacerVSetupLightIon(RacerVSetup.RaceSpeed speed) : base(speed)
+    public RacerVSetupLightIon(RaceSpeed speed) : base(speed)
     {
         this.SetVariables(speed);
     }
 
-    public override void SetVariables(RacerVSetup.RaceSpeed speed)
+    public override void SetVariables(RaceSpeed speed)
     {
         // Must run first: every line below multiplies the value the base tuning left for this race
         // speed.

@@ -6,12 +6,12 @@ using UnityEngine;
 /// </summary>
 public class RacerVSetupLightPita : RacerVSetup
 {
-    public RacerVSetupLightPita(RacerVSetup.RaceSpeed speed) : base(speed)
+    public RacerVSetupLightPita(RaceSpeed speed) : base(speed)
     {
         this.SetVariables(speed);
     }
 
-    public override void SetVariables(RacerVSetup.RaceSpeed speed)
+    public override void SetVariables(RaceSpeed speed)
     {
         // The multipliers depend on the base values for this speed, so this call has to come
         // before them.

@@ -6,12 +6,12 @@ using UnityEngine;
 /// </summary>
 public class RacerVSetupMediumBen : RacerVSetup
 {
-    public RacerVSetupMediumBen(RacerVSetup.RaceSpeed speed) : base(speed)
+    public RacerVSetupMediumBen(RaceSpeed speed) : base(speed)
     {
         this.SetVariables(speed);
     }
 
-    public override void SetVariables(RacerVSetup.RaceSpeed speed)
+    public override void SetVariables(RaceSpeed speed)
     {
         // The factors below scale the base values, so this call must come first.
         base.SetVariables(speed);

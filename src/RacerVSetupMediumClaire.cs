@@ -6,12 +6,12 @@ using UnityEngine;
 /// </summary>
 public class RacerVSetupMediumClaire : RacerVSetup
 {
-    public RacerVSetupMediumClaire(RacerVSetup.RaceSpeed speed) : base(speed)
+    public RacerVSetupMediumClaire(RaceSpeed speed) : base(speed)
     {
         this.SetVariables(speed);
     }
 
-    public override void SetVariables(RacerVSetup.RaceSpeed speed)
+    public override void SetVariables(RaceSpeed speed)
     {
         // All scaling is relative to the base tuning, so the base values must be set before this
         // point.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GlobalVars;
 using UnityEngine.EventSystems;
 
 /// <summary>

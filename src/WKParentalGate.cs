@@ -1,4 +1,3 @@
-using WKCommonClipsUI;
 
 using DG.Tweening;
 using System;
@@ -8,7 +7,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using WKCommonClips;
 
 public class WKParentalGate : MonoBehaviour
 {

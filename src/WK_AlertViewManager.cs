@@ -1,8 +1,6 @@
-using GlobalVars;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Tacticsoft;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -478,7 +476,7 @@ public class WK_AlertViewManager : WK_BasicScreenManager
             }
         }
 
-        if (achievement.whichCup == CupSetup.CupType.Buffalo)
+        if (achievement.whichCup == CupSetup.CupType.Girl)
         {
             if (achievement.whichTrack == Courses.CourseNo.track_02)
             {

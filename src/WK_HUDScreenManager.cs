@@ -308,9 +308,9 @@ public class WK_HUDScreenManager : WK_BasicScreenManager
 		}
 
 
-		// Four tracks per cup, e.g. id 6 gives cup 1, track 2.
+		// Four tracks per cup, e.g. id 6 gives cup 1; the id itself indexes Courses.allCourses.
 		setup.cupID = trackID / 4;
-		setup.raceTrackID = trackID % 4;
+		setup.raceTrackID = trackID;
 		Debug.Log("PICKING CUP: " + setup.cupID + " WITH TRACK: " + setup.raceTrackID);
 	}
 					   

@@ -153,7 +153,7 @@ public class WK_NetworkServerManager : MonoBehaviour {
 	  // Goes back to the main menu only while a game round is running.
 	  if (WK_NetworkInfo.isInGameround) {
 
-		  MainMenuManager.Load(backToConnectionPanel: false);
+		  MainMenuManager.Load(goBackToTrackSelect: false);
 
 	  }
 

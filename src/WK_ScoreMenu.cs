@@ -262,7 +262,7 @@ public class WK_ScoreMenu : WK_BasicHUDMenu
 	  // string start can only be stopped by that string.
 	  yield return StartCoroutine("ShowCategories", timeTrial);
     
-    yield return StartCoroutine(trackScore.FadeIn());
+    yield return StartCoroutine(trackScore.FadeIn(globalFadeTime));
     SoundManager.instance.PlayHighScoreSound(Sounds.HighscoreSounds.numberCount, source);
     yield return StartCoroutine(trackScore.CountUpTo(scoreVO.categoryTotalScore, globalFadeTime, 0, true));
     source.Stop();

@@ -1,0 +1,9 @@
+// Stand-in for the project's course Baboo_01 (scene Baboo_01_Main).
+using Sounds;
+
+public class Baboo_01 : Courses
+{
+    public Baboo_01() : base(null, Music.babooLevel, RaceSounds.voiceOverBeforeStart_Baboo_01)
+    {
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the project's course Baboo_04 (scene Baboo_04_Main).
+using Sounds;
+
+public class Baboo_04 : Courses
+{
+    public Baboo_04() : base("Baboo Nightlife", Music.babooLevel, RaceSounds.voiceOverBeforeStart_Baboo_04)
+    {
+    }
+}

@@ -1,0 +1,6 @@
+// Stand-in for the project's character editor racer preview (the code uses no member).
+using UnityEngine;
+
+public class CharacterEditorRacerPreview : MonoBehaviour
+{
+}

@@ -1,0 +1,15 @@
+// Stand-in for the project's goal marker: the start and end lines of a track, tagged finish.
+using UnityEngine;
+
+public class Checkpoint : MonoBehaviour
+{
+    /// <summary>
+    /// A combiner is start and end line at once, as on a loop track.
+    /// </summary>
+    public enum GoalType
+    {
+        combiner, start, end
+    }
+
+    public GoalType type;
+}

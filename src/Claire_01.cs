@@ -1,0 +1,9 @@
+// Stand-in for the project's course Claire_01 (scene Claire_01_Main).
+using Sounds;
+
+public class Claire_01 : Courses
+{
+    public Claire_01() : base(null, Music.claireLevel, RaceSounds.voiceOverBeforeStart_Claire_01)
+    {
+    }
+}

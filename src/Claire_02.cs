@@ -1,0 +1,9 @@
+// Stand-in for the project's course Claire_02 (scene Claire_02_Main).
+using Sounds;
+
+public class Claire_02 : Courses
+{
+    public Claire_02() : base("Alpine Racing", Music.claireLevel, RaceSounds.voiceOverBeforeStart_Claire_02)
+    {
+    }
+}

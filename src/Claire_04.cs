@@ -1,0 +1,9 @@
+// Stand-in for the project's course Claire_04 (scene Claire_04_Main).
+using Sounds;
+
+public class Claire_04 : Courses
+{
+    public Claire_04() : base("Night Foothills", Music.claireLevel, RaceSounds.voiceOverBeforeStart_Claire_04)
+    {
+    }
+}

@@ -1,0 +1,23 @@
+// Stand-in for the project's download screen: shows a text and follows a progress function through the Tachometer beside it.
+using System;
+using UnityEngine;
+
+public class DownloadScreen : MonoBehaviour
+{
+    Func<float> chargeValueFunction;
+
+    public void Activate(string text, Func<float> chargeValueFunction)
+    {
+        this.chargeValueFunction = chargeValueFunction;
+        GetComponent<Tachometer>().SetText(text);
+        Update();
+    }
+
+    void Update()
+    {
+        if (chargeValueFunction != null)
+        {
+            GetComponent<Tachometer>().SetLoadStatus(chargeValueFunction());
+        }
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the project's network handler interface: what the network components ask of the handler.
+using UnityEngine;
+
+public interface I_WK_NetworkHandler
+{
+    void StartLocalServer();
+
+    void ConnectToLocalServer(WK_NetworkInfo.Game game);
+
+    GameObject GetPlayerSetupPrefab();
+
+    GameObject GetServerCallbackPrefab();
+}

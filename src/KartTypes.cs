@@ -1,0 +1,5 @@
+// Stand-in for the project's kart bodies.
+public enum KartTypes
+{
+    baseKart
+}

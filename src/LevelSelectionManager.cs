@@ -1,0 +1,7 @@
+// Stand-in for the project's level selection screen: holds the parent of its track buttons.
+using UnityEngine;
+
+public class LevelSelectionManager : MonoBehaviour
+{
+    public Transform trackButtons;
+}

@@ -1,0 +1,13 @@
+// Stand-in for the project's loading screen header: shows the localized text of a key.
+using UnityEngine;
+using UnityEngine.UI;
+
+public class LoadingScreenInfo : MonoBehaviour
+{
+    public Text header;
+
+    public void SetHeader(string key)
+    {
+        header.text = TextLocalization.GetText(key);
+    }
+}

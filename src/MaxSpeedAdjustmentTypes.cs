@@ -1,0 +1,7 @@
+// Stand-in for the project's causes that limit a racer's top speed.
+public enum MaxSpeedAdjustmentTypes
+{
+    inWater,
+    offroad,
+    slowdown
+}

@@ -1,0 +1,11 @@
+// Stand-in for the project's ground marker: the kind of ground a road collider is.
+using UnityEngine;
+
+public class OffroadGround : MonoBehaviour
+{
+    public OffroadTypes type;
+    /// <summary>
+    /// The ground only changes sounds and animations, not speed or steering.
+    /// </summary>
+    public bool onlyVFX;
+}

@@ -1,0 +1,12 @@
+// Stand-in for the project's ground kinds off the road; asphalt is none of them.
+public enum OffroadTypes
+{
+    none,
+    gras,
+    dirt,
+    sand,
+    water,
+    snow,
+    ice,
+    wood
+}

@@ -1,0 +1,6 @@
+// Stand-in for the project's content keys unlocked by a purchase.
+public enum PurchaseLock
+{
+    cup_girl,
+    cup_panda
+}

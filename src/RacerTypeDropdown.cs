@@ -1,0 +1,7 @@
+// Stand-in for the project's racer choice holder: the racer type a character button selects.
+using UnityEngine;
+
+public class RacerTypeDropdown : MonoBehaviour
+{
+    public RacerTypes type;
+}

@@ -1,0 +1,25 @@
+// Stand-in for the project's render-on-top container: tells listeners when it is enabled or disabled.
+using System;
+using UnityEngine;
+
+public class RenderOnTopContainer : MonoBehaviour
+{
+    public event Action onEnableEvent;
+    public event Action onDisableEvent;
+
+    void OnEnable()
+    {
+        if (onEnableEvent != null)
+        {
+            onEnableEvent();
+        }
+    }
+
+    void OnDisable()
+    {
+        if (onDisableEvent != null)
+        {
+            onDisableEvent();
+        }
+    }
+}

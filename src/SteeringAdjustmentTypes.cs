@@ -1,0 +1,8 @@
+// Stand-in for the project's causes that change a racer's steering.
+public enum SteeringAdjustmentTypes
+{
+    drifting,
+    sliding,
+    driftingSlowdown,
+    steeringSlowdown
+}

@@ -1,0 +1,9 @@
+// Stand-in for the project's free in-app test panel: the click counters its buttons raise.
+using UnityEngine;
+
+public class TestFreeInApp : MonoBehaviour
+{
+    public int counter1;
+    public int counter2;
+    public int counter3;
+}

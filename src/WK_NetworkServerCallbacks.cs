@@ -1,0 +1,146 @@
+// Stand-in for the project's per-round server callbacks: the networked object through which the server walks every client through a game round.
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Spawned by the server for each round (a new one replaces the last). Each call is an RPC: it
+/// raises the matching WK_NetworkManager callbacks on every client and runs the step for every
+/// player, whose owners report back to the server (see WK_NetworkPlayer). The steps that need the
+/// race setup carry the server's, so clients race the same track.
+/// </summary>
+public class WK_NetworkServerCallbacks : NetworkBehaviour
+{
+    static WK_NetworkServerCallbacks current;
+
+    static string ServerSetup
+    {
+        get { return RaceManager.instance.raceSetupVO.ParseSetupIntoString(); }
+    }
+
+    void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+        WK_NetworkManager.onClientFinishedGameroundLoadscene += OnSceneLoaded;
+    }
+
+    void OnDestroy()
+    {
+        WK_NetworkManager.onClientFinishedGameroundLoadscene -= OnSceneLoaded;
+    }
+
+    public override void OnStartServer()
+    {
+        if (current != null && current != this)
+        {
+            NetworkServer.Destroy(current.gameObject);
+        }
+        current = this;
+    }
+
+    public void CallRpc_OnTargetSceneChange(string scene)
+    {
+        WK_NetworkManager.Instance.OnClientChangeTargetScene(scene);
+    }
+
+    /// <summary>
+    /// Every client loads the scene behind a loading screen (the download screen when it comes from
+    /// the backend); players report when it is loaded.
+    /// </summary>
+    public void LoadSceneInNetwork(string scene, bool loadingFromBackend)
+    {
+        WK_NetworkManager.Instance.OnServerStartGameroundLoadscene();
+        Rpc_LoadScene(scene, loadingFromBackend, ServerSetup);
+    }
+
+    [ClientRpc]
+    void Rpc_LoadScene(string scene, bool loadingFromBackend, string setup)
+    {
+        RaceSetupVO vo = ApplySetup(setup);
+        WK_NetworkManager.Instance.OnClientStartGameroundLoadscene();
+        AsyncOperation load = SceneManager.LoadSceneAsync(scene);
+        LoadingScreen screen = LoadingScreen.instance;
+        if (screen == null)
+        {
+            return;
+        }
+        if (vo.isTutorialGame)
+        {
+            screen.ActivateTutorialLoadingScreen();
+        }
+        else if (loadingFromBackend)
+        {
+            screen.ActivateDownloadScreen(vo.raceTrack.courseName, () => load.progress);
+        }
+        else
+        {
+            screen.ActivateTrackLoadingScreen(vo.raceTrack.courseName, () => load.progress);
+        }
+    }
+
+    void OnSceneLoaded()
+    {
+        foreach (WK_NetworkPlayer player in WK_NetworkInfo.AllPlayers)
+        {
+            player.OnSceneLoaded();
+        }
+    }
+
+    /// <summary>
+    /// The race set-up on every client (RaceManager, TrackManager), then each player's.
+    /// </summary>
+    public void OnStartSetupGameround()
+    {
+        WK_NetworkManager.Instance.OnServerStartSetupGameround();
+        Rpc_StartSetupGameround(ServerSetup);
+    }
+
+    [ClientRpc]
+    void Rpc_StartSetupGameround(string setup)
+    {
+        ApplySetup(setup);
+        WK_NetworkManager.Instance.OnClientStartSetupGameround();
+        foreach (WK_NetworkPlayer player in WK_NetworkInfo.AllPlayers)
+        {
+            player.OnStartSetupGameround();
+        }
+        WK_NetworkManager.Instance.OnClientGameroundSetupWasStarted();
+    }
+
+    public void OnClientEveryoneFinishedSetupGameround()
+    {
+        WK_NetworkManager.Instance.OnClientEveryoneFinishedSetupGameround();
+    }
+
+    public void OnGameroundCleanup()
+    {
+        WK_NetworkManager.Instance.OnServerStartCleanupGameround();
+        WK_NetworkManager.Instance.OnClientGameroundCleanup();
+        foreach (WK_NetworkPlayer player in WK_NetworkInfo.AllPlayers)
+        {
+            player.OnGameroundCleanup();
+        }
+    }
+
+    /// <summary>
+    /// Every client goes back to the menu.
+    /// </summary>
+    public void GoBackToLobby()
+    {
+        WK_NetworkInfo.currentState = WK_NetworkInfo.NetworkStates.inGameroom;
+        MainMenuManager.Load(true);
+    }
+
+    /// <summary>
+    /// A client takes over the server's setup; the server keeps its own.
+    /// </summary>
+    static RaceSetupVO ApplySetup(string setup)
+    {
+        RaceSetupVO vo = RaceManager.instance.raceSetupVO;
+        if (!WK_NetworkInfo.isServer)
+        {
+            vo.ParseSetupFromString(setup);
+        }
+        return vo;
+    }
+}

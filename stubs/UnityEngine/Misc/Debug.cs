@@ -1,0 +1,25 @@
+// Stand-in for the Unity engine: Debug logging, printed to the console with a level.
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static void Log(object message) { Write("Log", message, Console.Out); }
+        public static void Log(object message, Object context) { Log(message); }
+        public static void LogWarning(object message) { Write("Warning", message, Console.Out); }
+        public static void LogWarning(object message, Object context) { LogWarning(message); }
+        public static void LogError(object message) { Write("Error", message, Console.Error); }
+        public static void LogError(object message, Object context) { LogError(message); }
+        public static void LogException(Exception exception) { Write("Exception", exception, Console.Error); }
+
+        public static void DrawRay(Vector3 start, Vector3 dir) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
+
+        static void Write(string level, object message, System.IO.TextWriter writer)
+        {
+            writer.WriteLine("[" + level + "] " + (message == null ? "Null" : message.ToString()));
+        }
+    }
+}
