@@ -164,6 +164,11 @@ public class RaceManager : MonoBehaviour
             Instantiate(racerFactoryPrefab);
         }
 
+        if (WK_NetworkHandler.instance == null)
+        {
+            Instantiate(networkPrefab);
+        }
+
         //make sure input mapper is spawned
         //InputSystem must spawn in before default events spawns in
         if (GamepadPlayerMapper.Instance == null)
