@@ -63,12 +63,13 @@ public class CountdownAnimator : MonoBehaviour
         countdownPos = countdownTr.position;
         countdownPosUpper = countdownPos + Vector3.up * 2;
 
-        // Shows 3, 2, 1 in that order; each step takes about 0.9 s, so the count lasts about 2.7
-        // s.
+        // Shows 3, 2, 1 in that order, then GO; each step takes about 0.9 s, so the count lasts
+        // about 2.8 s.
         for (int i = 3; i > 0; i--)
         {
             yield return StartCoroutine(BlendInCountdown(i));
         }
+        yield return StartCoroutine(ShowGo());
     }
 
     private IEnumerator BlendInCountdown(int spriteCount) {

@@ -47,7 +47,7 @@ public class CupData
 	public void SetTrophy(int placeAfterCup)
 	{
 		// For a cup with no trophy, places past 3 leave it unchanged.
-		if (placeAfterCup > 3 - (int) trophy) return; // there's already a better trophy in this cup, cannot overwrite it!
+		if (placeAfterCup > (trophy == Trophy.NoTrophy ? 3 : (int) trophy - 1)) return; // there's already a better trophy in this cup, cannot overwrite it!
 		placeAfterCup = Mathf.Clamp(placeAfterCup, 1, 3);
 		trophy = (Trophy) placeAfterCup;
 	}

@@ -1078,9 +1078,9 @@ public class IngameHUDHandler : MonoBehaviour
 	private IEnumerator RacerKOCo(Color color, string name)
 	{
 		color.a = 0.8f;
-		KOText.GetComponentInChildren<Image>().color = color;
-		KOText.GetComponentInChildren<Text>().color = color;
-		KOText.GetComponentInChildren<Text>().text = name;
+		KOText.GetComponentInChildren<Image>(true).color = color;
+		KOText.GetComponentInChildren<Text>(true).color = color;
+		KOText.GetComponentInChildren<Text>(true).text = name;
 		int i = 0;
 		while (i < 10)
 		{

@@ -17,7 +17,7 @@ public class Menu_Options_IconSwitcher : MonoBehaviour {
     private void Awake() {
         gamepad.SetActive(false);
         remote.SetActive(false);
-        remote.SetActive(false);
+        siriRemote.SetActive(false);
     }
 
     public void SiriRemote() {

@@ -65,7 +65,8 @@ public class RacerFactory : MonoBehaviour
 
     /// <summary>
     /// Registers a starting racer with the race and the track, gives its vehicle the driver's stats
-    /// for the race's speed class, and makes the first local player the main racer.
+    /// for the race's speed class, and makes the first local player the main racer (and its input the
+    /// one the tilt tuning panel adjusts).
     /// </summary>
     public static void SetRacerValues(Racer racer)
     {
@@ -79,6 +80,7 @@ public class RacerFactory : MonoBehaviour
         {
             Racer.mainRacer = racer;
             Racer.playerVehicle = vehicle;
+            RacerControllerUserInput.debug_mainUserInput = racer.GetComponent<RacerControllerUserInput>();
         }
 
         if (RaceManager.onRacerSpawned != null && Racer.mainRacer != null)

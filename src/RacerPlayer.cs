@@ -165,6 +165,9 @@ public class RacerPlayer : WK_NetworkPlayer
         }
         racer.SetController(controller);
         racer.Init(visualSetup, this);
+        // The track's camera fly-in (which also hides the loading screen) ends the setup; a racer
+        // without a camera is done at once.
+        racer.RotateCameraForStart(ReportSetupGameround);
     }
 
     protected override void CleanupGameround()
@@ -302,15 +305,11 @@ public class RacerPlayer : WK_NetworkPlayer
     }
 
     /// <summary>
-    /// Relayed through the server to every peer's racer. A change sent with authority goes out
-    /// from the owner only, so one that every peer works out for itself is carried out once.
+    /// Relayed through the server to every peer's racer. With authority the sender carries it out
+    /// at once and the relay passes it by; in one process either way is this one call.
     /// </summary>
     void ChangeState(int state, float value, Vector3 vector, string text, int number, bool withAuthority)
     {
-        if (withAuthority && !isOwner)
-        {
-            return;
-        }
         if (racer != null)
         {
             racer.InterpretRPC(state, value, vector, text, number);

@@ -184,6 +184,14 @@ public class WK_NetworkPlayer : NetworkBehaviour
     public void OnStartSetupGameround()
     {
         SetupGameround();
+    }
+
+    /// <summary>
+    /// The player's part of the round setup is done (a racing player's once its camera has flown
+    /// in).
+    /// </summary>
+    protected void ReportSetupGameround()
+    {
         finishedSetupGameround |= hasAuthority;
     }
 
@@ -195,6 +203,7 @@ public class WK_NetworkPlayer : NetworkBehaviour
 
     protected virtual void SetupGameround()
     {
+        ReportSetupGameround();
     }
 
     /// <summary>

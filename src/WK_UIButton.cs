@@ -27,6 +27,49 @@ public class WK_UIButton : Button
     }
 
     /// <summary>
+    /// The lock add-ons show their lock image while the button is locked.
+    /// </summary>
+    protected override void OnEnable()
+    {
+        base.OnEnable();
+        bool locked = IsLocked();
+        foreach (WK_BtBasicLockAddon addon in GetComponents<WK_BtBasicLockAddon>())
+        {
+            if (locked)
+            {
+                addon.Lock();
+            }
+            else
+            {
+                addon.Unlock();
+            }
+        }
+    }
+
+    /// <summary>
+    /// A locked button is not pressed: a click or submit tells why instead.
+    /// </summary>
+    public override void OnPointerClick(UnityEngine.EventSystems.PointerEventData eventData)
+    {
+        if (IsLocked())
+        {
+            ShowAlertView();
+            return;
+        }
+        base.OnPointerClick(eventData);
+    }
+
+    public override void OnSubmit(UnityEngine.EventSystems.BaseEventData eventData)
+    {
+        if (IsLocked())
+        {
+            ShowAlertView();
+            return;
+        }
+        base.OnSubmit(eventData);
+    }
+
+    /// <summary>
     /// Tells why the button is locked, unless the locking add-on prevents the alert.
     /// </summary>
     public void ShowAlertView()

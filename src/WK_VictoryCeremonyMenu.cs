@@ -54,7 +54,7 @@ public class WK_VictoryCeremonyMenu : WK_BasicHUDMenu
             if (i >= players.Count)
             {
                 // Slots beyond the racer count are cleared with -1 values.
-                podium.SetPodiumPosition(string.Empty, -1, -1, -1, RacerTypes.testCharacter);
+                podium.SetPodiumPosition(string.Empty, -1, -1, i, RacerTypes.testCharacter);
             }
             else
             {

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -19,8 +20,27 @@ public abstract class EngineTest : IDisposable
     {
         Directory.CreateDirectory(dataPath);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
+        // No request leaves this machine: the servers the code names are pointed at a closed local port.
+        Environment.SetEnvironmentVariable("UNITY_WWW_REDIRECT", "http://127.0.0.1:9");
         Engine.Reset();
+        ForgetGameStatics();
         Engine.ThrowOnError = true;
+    }
+
+    /// <summary>
+    /// The game keeps its save folder, profiles, gamepad count and main racer in static fields that outlive
+    /// the scene: every test starts as a fresh install.
+    /// </summary>
+    static void ForgetGameStatics()
+    {
+        const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static;
+        typeof(SaveManager).GetField("_INSTANCE", flags).SetValue(null, null);
+        typeof(Profile).GetNestedType("PlayerAccounts", flags).GetField("playerAccounts", flags).SetValue(null, null);
+        typeof(Profile).GetField("currentProfile", flags).SetValue(null, null);
+        typeof(Profile).GetField("isProfileLoaded", flags).SetValue(null, false);
+        Profile.AllProfiles.Clear();
+        GamepadPlayerMapper.GamepadCount = 0;
+        Racer.mainRacer = null;
     }
 
     /// <summary>A scene object as the scene would hold it, with the component the engine would call.</summary>
@@ -33,6 +53,7 @@ public abstract class EngineTest : IDisposable
     {
         Engine.ThrowOnError = false;
         Engine.Reset();
+        ForgetGameStatics();
         try { Directory.Delete(dataPath, true); } catch (IOException) { }
     }
 }

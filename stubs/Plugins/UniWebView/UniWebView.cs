@@ -1,7 +1,7 @@
-// Stand-in for the UniWebView native web view: the component and its message type; no page is ever shown.
+// Stand-in for the UniWebView native web view: the component and its message type; no page is ever shown, the native side's
+// messages and close request come in through SendMessage (ReceivedMessage, WebViewDone) as the plugin's do.
 using UnityEngine;
 
-#pragma warning disable CS0067 // no page runs, so no message or close request is ever raised
 public class UniWebView : MonoBehaviour
 {
     public delegate void ReceivedMessageDelegate(UniWebView webView, UniWebViewMessage message);
@@ -19,11 +19,31 @@ public class UniWebView : MonoBehaviour
     {
         toolBarShown = true;
     }
+
+    /// <summary>The native view's message from the page (a "uniwebview://path?args" URL), sent with SendMessage.</summary>
+    void ReceivedMessage(string rawMessage)
+    {
+        OnReceivedMessage?.Invoke(this, new UniWebViewMessage(rawMessage));
+    }
+
+    /// <summary>The native view's close request (its done or back button): the view goes unless a handler says no.</summary>
+    void WebViewDone(string message)
+    {
+        if (OnWebViewShouldClose == null || OnWebViewShouldClose(this))
+        {
+            Destroy(this);
+        }
+    }
 }
-#pragma warning restore CS0067
 
 /// <summary>A message sent by the page through a custom URL scheme.</summary>
 public struct UniWebViewMessage
 {
     public string path;
+
+    public UniWebViewMessage(string rawMessage)
+    {
+        string rest = rawMessage.Substring(rawMessage.IndexOf("://") + 3);
+        path = rest.Split('?')[0];
+    }
 }

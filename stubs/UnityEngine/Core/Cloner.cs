@@ -118,7 +118,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>As the engine's serializer does for a new component: null lists, arrays and [Serializable] classes become empty instances.</summary>
+        /// <summary>As the engine's serializer does for a new component: null strings become "", null lists, arrays and [Serializable] classes empty instances.</summary>
         internal static void FillSerialized(object obj, Type type, int depth)
         {
             foreach (FieldInfo f in SerializedFields(type))
@@ -128,7 +128,11 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (ft.IsArray && ft.GetArrayRank() == 1)
+                if (ft == typeof(string))
+                {
+                    f.SetValue(obj, "");
+                }
+                else if (ft.IsArray && ft.GetArrayRank() == 1)
                 {
                     f.SetValue(obj, Array.CreateInstance(ft.GetElementType(), 0));
                 }

@@ -15,7 +15,7 @@ namespace UnityEngine
 
         public static float fixedDeltaTime
         {
-            get { return Step * s_TimeScale; }
+            get { return Step; }
         }
 
         public static float unscaledDeltaTime

@@ -293,11 +293,15 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (GameObject go in objects.ToArray())
+            // An OnDisable/OnDestroy may make objects (a lazy singleton such as SoundManager.instance): they go as well.
+            for (int pass = 0; pass < 10 && objects.Count > 0; pass++)
             {
-                if (go.m_Transform.m_Parent == null)
+                foreach (GameObject go in objects.ToArray())
                 {
-                    DestroyNow(go);
+                    if (go.m_Transform.m_Parent == null)
+                    {
+                        DestroyNow(go);
+                    }
                 }
             }
             objects.Clear();

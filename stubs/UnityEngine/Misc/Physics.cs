@@ -1,18 +1,48 @@
-// Stand-in for the Unity engine: physics types. Nothing is simulated: casts and overlaps find nothing, no contact messages are sent.
+// Stand-in for the Unity engine: physics types. Nothing is simulated: raycasts hit collider bounds, OverlapPoint finds 2D boxes, other casts and overlaps find nothing, no contact messages are sent.
 namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 
     public static class Physics
     {
-        public static bool Raycast(Vector3 origin, Vector3 direction) { return false; }
+        public static bool Raycast(Vector3 origin, Vector3 direction) { return Raycast(origin, direction, out RaycastHit hitInfo, float.PositiveInfinity, ~4); }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(origin, direction, out hitInfo, float.PositiveInfinity, -1); }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { return Raycast(origin, direction, out hitInfo, maxDistance, -1); }
 
+        // Casts against the bounds of the enabled colliders of active objects on the mask's layers (no shapes finer
+        // than their box); a ray that starts inside a collider does not hit it, as in the engine.
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default(RaycastHit);
-            return false;
+            Vector3 dir = direction.normalized;
+            float best = maxDistance;
+            foreach (Component c in World.components)
+            {
+                if (!(c is Collider col) || !col.enabled || c.m_Destroyed || !c.gameObject.m_Live || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0)
+                {
+                    continue;
+                }
+                Bounds b = col.bounds;
+                float enter = 0f, exit = float.PositiveInfinity;
+                for (int i = 0; i < 3 && enter <= exit; i++)
+                {
+                    float o = origin[i], d = dir[i], lo = b.min[i], hi = b.max[i];
+                    if (Mathf.Abs(d) < 1e-8f)
+                    {
+                        if (o < lo || o > hi) { enter = float.PositiveInfinity; }
+                        continue;
+                    }
+                    float t1 = (lo - o) / d, t2 = (hi - o) / d;
+                    enter = Mathf.Max(enter, Mathf.Min(t1, t2));
+                    exit = Mathf.Min(exit, Mathf.Max(t1, t2));
+                }
+                if (enter <= exit && enter > 0f && enter <= best)
+                {
+                    best = enter;
+                    hitInfo = new RaycastHit { collider = col, point = origin + dir * enter, normal = -dir };
+                }
+            }
+            return hitInfo.collider != null;
         }
 
         public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance, int layerMask)
@@ -25,7 +55,22 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        public static Collider2D OverlapPoint(Vector2 point) { return null; }
+        // Finds the first enabled box collider of an active object whose box (in its object's x/y plane) holds the point.
+        public static Collider2D OverlapPoint(Vector2 point)
+        {
+            foreach (Component c in World.components)
+            {
+                if (c is BoxCollider2D box && box.enabled && !c.m_Destroyed && c.gameObject.m_Live && c.gameObject.activeInHierarchy)
+                {
+                    Vector3 local = c.transform.InverseTransformPoint(point);
+                    if (Mathf.Abs(local.x - box.offset.x) <= box.size.x * 0.5f && Mathf.Abs(local.y - box.offset.y) <= box.size.y * 0.5f)
+                    {
+                        return box;
+                    }
+                }
+            }
+            return null;
+        }
         public static int OverlapPointNonAlloc(Vector2 point, Collider2D[] results, int layerMask = -5) { return 0; }
     }
 
@@ -112,6 +157,12 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size = Vector2.one;
+        public Vector2 offset;
     }
 
     public class Rigidbody : Component

@@ -29,7 +29,7 @@ namespace UnityEngine
         {
             try
             {
-                var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
+                var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, Redirect(url));
                 if (postData != null)
                 {
                     request.Content = new ByteArrayContent(postData);
@@ -50,6 +50,18 @@ namespace UnityEngine
             {
                 Finish(null, e.Message);
             }
+        }
+
+        // The environment variable UNITY_WWW_REDIRECT (e.g. http://127.0.0.1:8080) points every request at this machine:
+        // the servers the code names are not reachable here.
+        static string Redirect(string url)
+        {
+            string target = Environment.GetEnvironmentVariable("UNITY_WWW_REDIRECT");
+            if (string.IsNullOrEmpty(target) || !Uri.TryCreate(url, UriKind.Absolute, out Uri uri))
+            {
+                return url;
+            }
+            return target.TrimEnd('/') + uri.PathAndQuery;
         }
 
         async Task Send(HttpRequestMessage request)

@@ -273,6 +273,15 @@ namespace UnityEngine.UI
         private string m_Text = "";
         [SerializeField]
         private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+        [SerializeField]
+        private Text m_TextComponent;
+
+        // The label that shows the text (the engine writes the text into it after each change).
+        public Text textComponent
+        {
+            get { return m_TextComponent; }
+            set { m_TextComponent = value; }
+        }
 
         public OnChangeEvent onValueChanged
         {
@@ -280,7 +289,7 @@ namespace UnityEngine.UI
             set { m_OnValueChanged = value; }
         }
 
-        // Raises onValueChanged when the text changes.
+        // Raises onValueChanged when the text changes, then updates the label.
         public string text
         {
             get { return m_Text; }
@@ -291,6 +300,10 @@ namespace UnityEngine.UI
                 {
                     m_Text = value;
                     m_OnValueChanged.Invoke(value);
+                    if (m_TextComponent != null)
+                    {
+                        m_TextComponent.text = m_Text;
+                    }
                 }
             }
         }
