@@ -1,4 +1,4 @@
-// Stand-in for the project's rules for when an AI racer uses the item it holds.
+// The project's rules for when an AI racer uses the item it holds.
 public enum AIUsageBehaviour
 {
     None,

@@ -1,4 +1,4 @@
-// Stand-in for the project's unlockable content keys (spelled as the callers spell it).
+// The project's unlockable content keys (spelled as the callers spell it).
 public enum AchievmentLock
 {
     character_baboo,

@@ -1,4 +1,4 @@
-// Stand-in for the project's action handler: the effects that items and the AI put on racers.
+// The project's action handler: the effects that items and the AI put on racers.
 using UnityEngine;
 
 /// <summary>

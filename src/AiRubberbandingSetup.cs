@@ -1,4 +1,4 @@
-// Stand-in for the project's AI rubber-banding setup: the AI racer personalities per speed class.
+// The project's AI rubber-banding setup: the AI racer personalities per speed class.
 using UnityEngine;
 
 /// <summary>

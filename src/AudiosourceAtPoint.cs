@@ -1,4 +1,4 @@
-// Stand-in for the project's pooled positional sound: plays one clip at a point, then goes back to its pool.
+// The project's pooled positional sound: plays one clip at a point, then goes back to its pool.
 using System.Collections;
 using UnityEngine;
 

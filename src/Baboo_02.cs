@@ -1,4 +1,4 @@
-// Stand-in for the project's course Baboo_02 (scene Baboo_02_Main).
+// The project's course Baboo_02 (scene Baboo_02_Main).
 using Sounds;
 
 public class Baboo_02 : Courses

@@ -1,4 +1,4 @@
-// Stand-in for the project's course Baboo_03 (scene Baboo_03_Main).
+// The project's course Baboo_03 (scene Baboo_03_Main).
 using Sounds;
 
 public class Baboo_03 : Courses

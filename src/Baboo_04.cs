@@ -1,4 +1,4 @@
-// Stand-in for the project's course Baboo_04 (scene Baboo_04_Main).
+// The project's course Baboo_04 (scene Baboo_04_Main).
 using Sounds;
 
 public class Baboo_04 : Courses

@@ -1,4 +1,4 @@
-// Stand-in for the project's base of the older steering handlers: steering and drift state fed by the screen buttons.
+// The project's base of the older steering handlers: steering and drift state fed by the screen buttons.
 using UnityEngine;
 
 public abstract class BaseControlHandler : MonoBehaviour

@@ -1,4 +1,4 @@
-// Stand-in for the project's boost pad: a racer driving over it gets a short boost.
+// The project's boost pad: a racer driving over it gets a short boost.
 using UnityEngine;
 
 public class BoostPad : MonoBehaviour

@@ -1,4 +1,4 @@
-// Stand-in for the project's character editor racer preview (the code uses no member).
+// The project's character editor racer preview (the code uses no member).
 using UnityEngine;
 
 public class CharacterEditorRacerPreview : MonoBehaviour

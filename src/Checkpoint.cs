@@ -1,4 +1,4 @@
-// Stand-in for the project's goal marker: the start and end lines of a track, tagged finish.
+// The project's goal marker: the start and end lines of a track, tagged finish.
 using UnityEngine;
 
 public class Checkpoint : MonoBehaviour

@@ -1,4 +1,4 @@
-// Stand-in for the project's course Claire_01 (scene Claire_01_Main).
+// The project's course Claire_01 (scene Claire_01_Main).
 using Sounds;
 
 public class Claire_01 : Courses

@@ -1,4 +1,4 @@
-// Stand-in for the project's course Claire_02 (scene Claire_02_Main).
+// The project's course Claire_02 (scene Claire_02_Main).
 using Sounds;
 
 public class Claire_02 : Courses

@@ -1,4 +1,4 @@
-// Stand-in for the project's course Claire_03 (scene Claire_03_Main).
+// The project's course Claire_03 (scene Claire_03_Main).
 using Sounds;
 
 public class Claire_03 : Courses

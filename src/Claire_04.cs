@@ -1,4 +1,4 @@
-// Stand-in for the project's course Claire_04 (scene Claire_04_Main).
+// The project's course Claire_04 (scene Claire_04_Main).
 using Sounds;
 
 public class Claire_04 : Courses

@@ -1,4 +1,4 @@
-// Stand-in for the project's coin: collected by driving through it, it charges the racer's boost.
+// The project's coin: collected by driving through it, it charges the racer's boost.
 using System.Collections;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stand-in for the project's course data: the race tracks, their scenes, music and reference times.
+// The project's course data: the race tracks, their scenes, music and reference times.
 using Sounds;
 
 /// <summary>

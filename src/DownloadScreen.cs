@@ -1,4 +1,4 @@
-// Stand-in for the project's download screen: shows a text and follows a progress function through the Tachometer beside it.
+// The project's download screen: shows a text and follows a progress function through the Tachometer beside it.
 using System;
 using UnityEngine;
 

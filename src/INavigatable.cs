@@ -1,4 +1,4 @@
-// Stand-in for the project's fixed menu navigation: the neighbours to move to in each direction.
+// The project's fixed menu navigation: the neighbours to move to in each direction.
 using UnityEngine.UI;
 
 public interface INavigatable

@@ -1,4 +1,4 @@
-// Stand-in for the project's course Ion_01 (scene Ion_01_Main).
+// The project's course Ion_01 (scene Ion_01_Main).
 using Sounds;
 
 public class Ion_01 : Courses

@@ -1,4 +1,4 @@
-// Stand-in for the project's item factory: the pools of level items and the inventory item of each item type.
+// The project's item factory: the pools of level items and the inventory item of each item type.
 using UnityEngine;
 using UnityEngine.Networking;
 

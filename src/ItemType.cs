@@ -1,4 +1,4 @@
-// Stand-in for the project's pick-up item kinds; sent over the network as int, so all peers share this order.
+// The project's pick-up item kinds; sent over the network as int, so all peers share this order.
 public enum ItemType
 {
     standardWeapon,

@@ -1,4 +1,4 @@
-// Stand-in for the project's kart bodies.
+// The project's kart bodies.
 public enum KartTypes
 {
     baseKart

@@ -1,4 +1,4 @@
-// Stand-in for the project's level object factory: the pool of coins a hit racer loses.
+// The project's level object factory: the pool of coins a hit racer loses.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stand-in for the project's level selection screen: holds the parent of its track buttons.
+// The project's level selection screen: holds the parent of its track buttons.
 using UnityEngine;
 
 public class LevelSelectionManager : MonoBehaviour

@@ -1,4 +1,4 @@
-// Stand-in for the project's loading screen header: shows the localized text of a key.
+// The project's loading screen header: shows the localized text of a key.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,4 @@
-// Stand-in for the project's loading view: its texts and a progress bar.
+// The project's loading view: its texts and a progress bar.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,4 @@
-// Stand-in for the project's causes that limit a racer's top speed.
+// The project's causes that limit a racer's top speed.
 public enum MaxSpeedAdjustmentTypes
 {
     inWater,

@@ -1,4 +1,4 @@
-// Stand-in for the project's sixth cup (CupSetup.cups[5]), which has no courses yet.
+// The project's sixth cup (CupSetup.cups[5]), which has no courses yet.
 public class MigoCup : CupSetup
 {
     public MigoCup()

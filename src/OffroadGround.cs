@@ -1,4 +1,4 @@
-// Stand-in for the project's ground marker: the kind of ground a road collider is.
+// The project's ground marker: the kind of ground a road collider is.
 using UnityEngine;
 
 public class OffroadGround : MonoBehaviour

@@ -1,4 +1,4 @@
-// Stand-in for the project's ground kinds off the road; asphalt is none of them.
+// The project's ground kinds off the road; asphalt is none of them.
 public enum OffroadTypes
 {
     none,

@@ -1,4 +1,4 @@
-// Stand-in for the project's oil puddle: a dropped item that sends racers driving into it sliding.
+// The project's oil puddle: a dropped item that sends racers driving into it sliding.
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for the project's sound effect target (the code uses no member).
+// The project's sound effect target (the code uses no member).
 public enum PlayTarget
 {
 }

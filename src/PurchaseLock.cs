@@ -1,4 +1,4 @@
-// Stand-in for the project's content keys unlocked by a purchase.
+// The project's content keys unlocked by a purchase.
 public enum PurchaseLock
 {
     cup_girl,

@@ -1,4 +1,4 @@
-// Stand-in for the project's racer animation base: racer events run the actions of the animation handler.
+// The project's racer animation base: racer events run the actions of the animation handler.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Stand-in for the project's driver animation manager: the driver's events and the item shown in its hand.
+// The project's driver animation manager: the driver's events and the item shown in its hand.
 using System.Collections;
 using UnityEngine;
 

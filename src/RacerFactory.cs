@@ -1,4 +1,4 @@
-// Stand-in for the project's racer factory: builds kart and driver visuals and registers racers for the race.
+// The project's racer factory: builds kart and driver visuals and registers racers for the race.
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for the project's racing player: one racer's name, look, round results and the racer it spawns and speaks for on the network.
+// The project's racing player: one racer's name, look, round results and the racer it spawns and speaks for on the network.
 using System;
 using UnityEngine;
 using UnityEngine.Networking;

@@ -1,4 +1,4 @@
-// Stand-in for the project's racer choice holder: the racer type a character button selects.
+// The project's racer choice holder: the racer type a character button selects.
 using UnityEngine;
 
 public class RacerTypeDropdown : MonoBehaviour

@@ -1,4 +1,4 @@
-// Stand-in for the project's racer characters.
+// The project's racer characters.
 public enum RacerTypes
 {
     girl,

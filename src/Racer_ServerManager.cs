@@ -1,4 +1,4 @@
-// Stand-in for the project's racing server manager: seats local and AI players, sets them up for a race and starts the next one.
+// The project's racing server manager: seats local and AI players, sets them up for a race and starts the next one.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;

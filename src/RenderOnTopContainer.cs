@@ -1,4 +1,4 @@
-// Stand-in for the project's render-on-top container: tells listeners when it is enabled or disabled.
+// The project's render-on-top container: tells listeners when it is enabled or disabled.
 using System;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stand-in for the project's rotator: turns its transform about an axis at an angular velocity.
+// The project's rotator: turns its transform about an axis at an angular velocity.
 using UnityEngine;
 
 public class RotatorScript : MonoBehaviour

@@ -1,4 +1,4 @@
-// Stand-in for the project's rubber-band setup: the AI racer personalities of one speed class.
+// The project's rubber-band setup: the AI racer personalities of one speed class.
 /// <summary>
 /// Gaps are in track units, skills are chances 0..1 and speed values are fractions of the top speed.
 /// </summary>

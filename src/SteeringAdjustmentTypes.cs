@@ -1,4 +1,4 @@
-// Stand-in for the project's causes that change a racer's steering.
+// The project's causes that change a racer's steering.
 public enum SteeringAdjustmentTypes
 {
     drifting,

@@ -1,4 +1,4 @@
-// Stand-in for the project's free in-app test panel: the click counters its buttons raise.
+// The project's free in-app test panel: the click counters its buttons raise.
 using UnityEngine;
 
 public class TestFreeInApp : MonoBehaviour

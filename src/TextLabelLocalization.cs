@@ -1,4 +1,4 @@
-// Stand-in for the project's localized label: sets the Text beside it from one or two localization keys.
+// The project's localized label: sets the Text beside it from one or two localization keys.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,4 @@
-// Stand-in for the project's text localization: one key = text table per language under Resources/Localization.
+// The project's text localization: one key = text table per language under Resources/Localization.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stand-in for the project's track loading screen: shows a text and, when given, a progress function.
+// The project's track loading screen: shows a text and, when given, a progress function.
 using System;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stand-in for the project's tutorial steps; LevelTutorialManager advances by +1, so the order is the step order.
+// The project's tutorial steps; LevelTutorialManager advances by +1, so the order is the step order.
 public enum TutorialStates
 {
     baseControlls,

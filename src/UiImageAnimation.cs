@@ -1,4 +1,4 @@
-// Stand-in for the project's UI flip-book: cycles an Image through sprites and shows a description.
+// The project's UI flip-book: cycles an Image through sprites and shows a description.
 using UnityEngine;
 using UnityEngine.UI;
 

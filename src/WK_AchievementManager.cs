@@ -1,4 +1,4 @@
-// Stand-in for the project's achievement manager: unlocks drivers, cups and tracks from the loaded profile's progress.
+// The project's achievement manager: unlocks drivers, cups and tracks from the loaded profile's progress.
 using System.Collections.Generic;
 
 /// <summary>

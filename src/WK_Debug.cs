@@ -1,4 +1,4 @@
-// Stand-in for the project's network log: the four levels the network code writes at, over the engine's log.
+// The project's network log: the four levels the network code writes at, over the engine's log.
 using UnityEngine;
 
 public class WK_Debug

@@ -1,4 +1,4 @@
-// Stand-in for the project's games-service glue: leaderboards and achievements through UnityEngine.Social.
+// The project's games-service glue: leaderboards and achievements through UnityEngine.Social.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

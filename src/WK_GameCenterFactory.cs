@@ -1,4 +1,4 @@
-// Stand-in for the project's leaderboard factory: the profile's bests per leaderboard and the board for a race.
+// The project's leaderboard factory: the profile's bests per leaderboard and the board for a race.
 using System.Collections.Generic;
 using Ralrenix;
 

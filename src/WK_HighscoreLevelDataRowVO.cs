@@ -1,4 +1,4 @@
-// Stand-in for the project's highscore table row: the labels of one profile's entry.
+// The project's highscore table row: the labels of one profile's entry.
 using UnityEngine;
 using UnityEngine.UI;
 

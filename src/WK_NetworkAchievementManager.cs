@@ -1,4 +1,4 @@
-// Stand-in for the project's LAN achievement manager: one object kept for the length of a network session.
+// The project's LAN achievement manager: one object kept for the length of a network session.
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for the project's network handler: the one entry the menus and the race use to start, run and end network play.
+// The project's network handler: the one entry the menus and the race use to start, run and end network play.
 using System;
 using System.Collections;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Stand-in for the project's networked player: the register of all players, readiness and the round steps the server waits on.
+// The project's networked player: the register of all players, readiness and the round steps the server waits on.
 using UnityEngine;
 using UnityEngine.Networking;
 

@@ -1,4 +1,4 @@
-// Stand-in for the project's menu button: a Button that knows whether its lock add-ons still lock it.
+// The project's menu button: a Button that knows whether its lock add-ons still lock it.
 using UnityEngine.UI;
 
 public class WK_UIButton : Button

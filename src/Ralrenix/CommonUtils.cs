@@ -1,4 +1,4 @@
-// Stand-in for the project's common helpers: platform, language and network queries and shared UI constants.
+// The project's common helpers: platform, language and network queries and shared UI constants.
 using System.Globalization;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stand-in for the project's older touch manager: reports vertical swipes by the screen half they start in.
+// The project's older touch manager: reports vertical swipes by the screen half they start in.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

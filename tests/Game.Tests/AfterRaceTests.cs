@@ -14,27 +14,8 @@ using Xunit;
 /// </summary>
 public class AfterRaceTests : EngineTest
 {
-    const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
     // ---------- helpers: what the scenes and a finished race hold ----------
-
-    static FieldInfo Field(Type t, string name)
-    {
-        for (; t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, All);
-            if (f != null) return f;
-        }
-        throw new MissingFieldException(name);
-    }
-
-    /// <summary>Sets a field of o, or a static field when o is a Type.</summary>
-    static void Set(object o, string field, object v)
-    {
-        Field(o as Type ?? o.GetType(), field).SetValue(o is Type ? null : o, v);
-    }
-
-    static object Get(object o, string field) => Field(o.GetType(), field).GetValue(o);
 
     /// <summary>The child at a '/' path under root, created (with its parents) when missing.</summary>
     static GameObject Node(GameObject root, string path)

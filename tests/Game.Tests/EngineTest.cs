@@ -43,6 +43,37 @@ public abstract class EngineTest : IDisposable
         Racer.mainRacer = null;
     }
 
+    /// <summary>A field of o, or a static field when o is a Type, looked up through the base classes (inspector fields are often private).</summary>
+    public static FieldInfo Field(object o, string field)
+    {
+        for (Type t = o as Type ?? o.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null)
+            {
+                return f;
+            }
+        }
+        throw new MissingFieldException((o as Type ?? o.GetType()).Name, field);
+    }
+
+    public static void Set(object o, string field, object v)
+    {
+        FieldInfo f = Field(o, field);
+        f.SetValue(f.IsStatic ? null : o, v);
+    }
+
+    public static object Get(object o, string field)
+    {
+        FieldInfo f = Field(o, field);
+        return f.GetValue(f.IsStatic ? null : o);
+    }
+
+    public static T Get<T>(object o, string field)
+    {
+        return (T)Get(o, field);
+    }
+
     /// <summary>A scene object as the scene would hold it, with the component the engine would call.</summary>
     protected static T Spawn<T>(string name = null) where T : Component
     {

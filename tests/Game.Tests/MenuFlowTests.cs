@@ -14,21 +14,6 @@ public class MenuFlowTests : EngineTest
     Transform canvas;
     GameObject prefabs;   // inactive holder: its children serve as prefabs, as scene assets would
 
-    static void Set(object o, string field, object v)
-    {
-        for (System.Type t = o as System.Type ?? o.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(f.IsStatic ? null : o, v); return; }
-        }
-        throw new System.MissingFieldException(field);
-    }
-
-    static object Get(object o, string field)
-    {
-        return o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
-    }
-
     public MenuFlowTests()
     {
         canvas = new GameObject("MainMenu_Canvas").AddComponent<Canvas>().transform;

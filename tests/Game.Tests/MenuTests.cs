@@ -22,8 +22,6 @@ public class MenuTests : EngineTest
     }
 
     static void SetStatic(Type t, string field, object v) { t.GetField(field, All).SetValue(null, v); }
-    static void Set(object o, string field, object v) { o.GetType().GetField(field, All).SetValue(o, v); }
-    static T Get<T>(object o, string field) { return (T)o.GetType().GetField(field, All).GetValue(o); }
     /// <summary>Forgets the loaded accounts, so the next load reads the saved files.</summary>
     static void ResetAccounts() { SetStatic(typeof(Profile).GetNestedType("PlayerAccounts", All), "playerAccounts", null); }
 

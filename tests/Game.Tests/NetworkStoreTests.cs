@@ -17,20 +17,6 @@ public class NetworkStoreTests : EngineTest
     MainMenuManager menu;
     Transform canvas;
 
-    static FieldInfo Field(object o, string field)
-    {
-        for (Type t = o as Type ?? o.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return f;
-        }
-        throw new MissingFieldException(field);
-    }
-
-    static void Set(object o, string field, object v) { FieldInfo f = Field(o, field); f.SetValue(f.IsStatic ? null : o, v); }
-
-    static object Get(object o, string field) { return Field(o, field).GetValue(o); }
-
     public override void Dispose()
     {
         // Store balances outlive an engine reset (a stored purchase): forget the test's own.

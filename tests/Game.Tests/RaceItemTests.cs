@@ -340,9 +340,9 @@ public class RaceItemTests : EngineTest
         {
             GameObject part = new GameObject(f, typeof(RectTransform), f.StartsWith("text") ? typeof(Text) : typeof(Image), typeof(Button));
             part.transform.SetParent(viewGO.transform, false);
-            RaceScene.Set(view, f, part);
+            EngineTest.Set(view, f, part);
         }
-        RaceScene.Set(alerts, "simpleAlertView", view);
+        EngineTest.Set(alerts, "simpleAlertView", view);
         go.SetActive(true);
         return view;
     }
@@ -356,13 +356,13 @@ public class RaceItemTests : EngineTest
     static WK_PauseMenu PauseMenu()
     {
         WK_PauseMenu pause = (WK_PauseMenu)WK_HUDScreenManager.instance.pauseScreen;
-        RaceScene.Set(pause, "optionsScreen", WK_HUDScreenManager.instance.optionsScreen);
+        EngineTest.Set(pause, "optionsScreen", WK_HUDScreenManager.instance.optionsScreen);
         if (WK_HUDScreenManager.instance.GetComponent<CanvasScaler>() == null)
         {
             WK_HUDScreenManager.instance.gameObject.AddComponent<CanvasScaler>();
             GameObject options = RaceScene.Prefab("OptionsPanel", typeof(RectTransform), typeof(Menu_Options));
             typeof(RaceScene).GetMethod("Filled", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { options });
-            RaceScene.Set(WK_HUDScreenManager.instance.optionsScreen, "optionsPrefab", options);
+            EngineTest.Set(WK_HUDScreenManager.instance.optionsScreen, "optionsPrefab", options);
         }
         if (pause.transform.Find("RestartMatch") == null)
         {
@@ -382,19 +382,6 @@ public class RaceItemTests : EngineTest
     static GameObject KartPrefab()
     {
         return WK_NetworkHandler.instance.GetPlayerSetupPrefab().GetComponent<RacerPlayer>().racerPrefab;
-    }
-
-    static object Get(object o, string field)
-    {
-        for (Type t = o.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                return f.GetValue(o);
-            }
-        }
-        throw new MissingFieldException(o.GetType().Name, field);
     }
 
     static Racer Opponent(Racer me)
@@ -451,7 +438,7 @@ public class RaceItemTests : EngineTest
         };
         GameObject hand = RaceScene.Prefab("HandHeldItem");
         new GameObject("Rotator").transform.SetParent(hand.transform, false);
-        RaceScene.Set(hand.AddComponent<HandHeldItem>(), "rotator", hand.transform.GetChild(0));
+        EngineTest.Set(hand.AddComponent<HandHeldItem>(), "rotator", hand.transform.GetChild(0));
         RacerAnimationHandler_Character.instance.HandHeldItemPrefab = hand;
         GameObject coin = RaceScene.Prefab("Coin", typeof(SphereCollider), typeof(Coin));
         race.levelObjectFactoryPrefab.GetComponent<LevelObjectFactory>().coinPrefab = coin;
@@ -474,7 +461,7 @@ public class RaceItemTests : EngineTest
             iconType.GetField("icon").SetValue(entry, icon);
             icons.SetValue(entry, i);
         }
-        RaceScene.Set(hud, "itemToIconMapper", icons);
+        EngineTest.Set(hud, "itemToIconMapper", icons);
         return race;
     }
 
@@ -498,7 +485,7 @@ public class RaceItemTests : EngineTest
     /// <summary>Points the item's field at its visual child.</summary>
     static GameObject Visual(GameObject item, string field)
     {
-        RaceScene.Set(item.GetComponent<LevelItemBase>(), field, item.transform.GetChild(0));
+        EngineTest.Set(item.GetComponent<LevelItemBase>(), field, item.transform.GetChild(0));
         return item;
     }
 
@@ -507,9 +494,9 @@ public class RaceItemTests : EngineTest
         GameObject go = Item<BoxingGloves>(ItemType.boxingGloves, Anim.use, typeof(IB_Explosion));
         GameObject punch = new GameObject("Punch", typeof(Animator));
         punch.transform.SetParent(go.transform, false);
-        RaceScene.Set(go.GetComponent<BoxingGloves>(), "handheldIcon", go.transform.GetChild(0).gameObject);
-        RaceScene.Set(go.GetComponent<BoxingGloves>(), "boxingAnimationTransform", punch.transform);
-        RaceScene.Set(go.GetComponent<BoxingGloves>(), "explosionEffect", RaceScene.Prefab("GloveHit", typeof(ParticleSystem)));
+        EngineTest.Set(go.GetComponent<BoxingGloves>(), "handheldIcon", go.transform.GetChild(0).gameObject);
+        EngineTest.Set(go.GetComponent<BoxingGloves>(), "boxingAnimationTransform", punch.transform);
+        EngineTest.Set(go.GetComponent<BoxingGloves>(), "explosionEffect", RaceScene.Prefab("GloveHit", typeof(ParticleSystem)));
         return go;
     }
 

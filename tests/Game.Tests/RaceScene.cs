@@ -5,6 +5,7 @@ using System.Reflection;
 using StandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using static EngineTest;
 
 /// <summary>
 /// The race as the game's scenes hold it: the menu-scene objects (RaceManager with its prefabs),
@@ -434,17 +435,4 @@ public static class RaceScene
         return c;
     }
 
-    public static void Set(object o, string field, object v)
-    {
-        for (Type t = o.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                f.SetValue(o, v);
-                return;
-            }
-        }
-        throw new MissingFieldException(o.GetType().Name, field);
-    }
 }

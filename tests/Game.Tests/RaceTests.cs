@@ -65,11 +65,6 @@ public class RaceTests : EngineTest
         Assert.Equal(race.allRacers.Count, race.allRacers.Select(r => r.Position).Distinct().Count());
     }
 
-    static T Get<T>(object o, string field)
-    {
-        return (T)o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(o);
-    }
-
     static void Touch(int finger, TouchPhase phase, float x, float y)
     {
         TestInput.SetTouches(new Touch { fingerId = finger, phase = phase, position = new Vector2(x, y) });

@@ -439,20 +439,6 @@ public class ServiceTests : EngineTest
         return new GameObject(name).AddComponent<Text>();
     }
 
-    static void Set(object o, string field, object v)
-    {
-        for (Type t = o.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                f.SetValue(o, v);
-                return;
-            }
-        }
-        throw new MissingFieldException(o.GetType().Name, field);
-    }
-
     static void Call(object o, string method)
     {
         o.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(o, null);
