@@ -793,12 +793,12 @@ public class TrackManager : MonoBehaviour
                 Racer bestRacer = null;
                 // In KO mode, each pass finishes the unfinished racer with the lowest health
                 // first.
-                for (int i = racers.Count; i >= 0; i--)
+                for (int i = racers.Count - 1; i >= 0; i--)
                 {
-                    if (racers[j].finishedRace) continue;
-                    if (racers[j].racer.player.Health < bestHealth)
+                    if (racers[i].finishedRace) continue;
+                    if (racers[i].racer.player.Health < bestHealth)
                     {
-                        bestRacer = racers[j].racer;
+                        bestRacer = racers[i].racer;
                         bestHealth = bestRacer.player.Health;
                     }
                 }

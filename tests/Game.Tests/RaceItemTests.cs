@@ -160,6 +160,20 @@ public class RaceItemTests : EngineTest
     }
 
     [Fact]
+    public void KO_race_ended_at_once_knocks_out_the_weakest_first()
+    {
+        StartRace(RaceSetupVO.GameMode.koRace);
+        var racers = RaceManager.instance.allRacers;
+        for (int i = 0; i < racers.Count; i++)
+        {
+            racers[i].player.Health = 0.3f + 0.1f * ((i + 3) % racers.Count);
+        }
+        TrackManager.instance.LetAllRacersWinInCurrentOrder();
+        Assert.All(racers, r => Assert.True(r.FinishedRace));
+        Assert.Equal(racers.OrderByDescending(r => r.player.Health), racers.OrderBy(r => r.Ranking));
+    }
+
+    [Fact]
     public void Pause_button_freezes_the_race_and_continue_counts_back_in()
     {
         StartRace();
