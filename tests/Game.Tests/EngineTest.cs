@@ -31,7 +31,7 @@ public abstract class EngineTest : IDisposable
     /// The game keeps its save folder, profiles, gamepad count and main racer in static fields that outlive
     /// the scene: every test starts as a fresh install.
     /// </summary>
-    static void ForgetGameStatics()
+    protected static void ForgetGameStatics()
     {
         const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static;
         typeof(SaveManager).GetField("_INSTANCE", flags).SetValue(null, null);

@@ -98,8 +98,12 @@ public class RaceItemTests : EngineTest
 
         foreach (PickUpItem item in new PickUpItem[] { new ItemFrisbee(), new ItemWaterbomb(), new ItemBilliardBall(), new ItemPaintGun(), new ItemBoxingGloves(), new ItemItemBomb(), new ItemMousetrap() })
         {
-            Give(me, item);
+            Assert.True(me.RequestSpecificItem(item));
+            LevelItemBase held = me.item.itemBase;
+            UseHeldItem();
             Assert.True(me.item.loads == 0, item.GetType().Name);
+            // The paint gun paints the others at once; every other item is out on the track.
+            Assert.True(item is ItemPaintGun ? Get(other, "recoverFromPaint") != null : held.IsInAction, item.GetType().Name);
         }
         Engine.RunSeconds(3f);
     }

@@ -1,4 +1,3 @@
-using System.Linq;
 using StandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -9,11 +8,23 @@ public class StartAndMenuTests : EngineTest
     [Fact]
     public void Boot_loads_profiles_sets_quality_and_loads_the_title_scene()
     {
-        Spawn<LoadStartScreen>();
-        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Startscreen", 300));
-        // The device strength decides the tier: off the phone platforms the device counts as slow.
-        Assert.Equal(DeviceInfo.StrengthType.slow, DeviceInfo.strength);
-        Assert.Equal(GraphicsSetup.QualitySetting.low, GraphicsSetup.instance.ParticleEffects);
-        Assert.NotNull(Profile.AllProfiles);
+        Profile.CreateAccount("ANNA");
+        ForgetGameStatics();
+        GraphicsSetup.instance.SetDefaultSetup(DeviceInfo.StrengthType.slow);
+        // The app starts again on a strong Android device: the medium tier.
+        Application.platform = RuntimePlatform.Android;
+        SystemInfo.processorCount = 4;
+        try
+        {
+            Spawn<LoadStartScreen>();
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Startscreen", 300));
+            Assert.Equal(GraphicsSetup.QualitySetting.medium, GraphicsSetup.instance.ParticleEffects);
+            Assert.True(Profile.IsProfileLoaded);
+            Assert.Equal("ANNA", Profile.LoadedProfile.PlayerName);
+        }
+        finally
+        {
+            Application.platform = RuntimePlatform.LinuxPlayer;
+        }
     }
 }
