@@ -226,8 +226,7 @@ public class MenuFlowTests : EngineTest
         Assert.Equal("mainMenu", State());
 
         // A fresh start reads the profile back from its file.
-        Set(typeof(Profile).GetNestedType("PlayerAccounts", BindingFlags.NonPublic), "playerAccounts", null);
-        Profile.AllProfiles.Clear();
+        ForgetGameStatics();
         Assert.True(Profile.LoadProfiles());
         Assert.True(Profile.LoadedProfile.muteMusic);
         Assert.False(Profile.LoadedProfile.muteSound);
