@@ -1,4 +1,3 @@
-// The project's rules for when an AI racer uses the item it holds.
 public enum AIUsageBehaviour
 {
     None,

@@ -1,4 +1,3 @@
-// The project's unlockable content keys (spelled as the callers spell it).
 public enum AchievmentLock
 {
     character_baboo,

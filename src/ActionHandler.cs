@@ -1,4 +1,3 @@
-// The project's action handler: the effects that items and the AI put on racers.
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-// The project's AI rubber-banding setup: the AI racer personalities per speed class.
 using UnityEngine;
 
 /// <summary>

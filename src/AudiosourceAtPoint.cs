@@ -1,4 +1,3 @@
-// The project's pooled positional sound: plays one clip at a point, then goes back to its pool.
 using System.Collections;
 using UnityEngine;
 

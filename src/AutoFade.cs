@@ -1,4 +1,3 @@
-// The project's scene fader: fades a full-screen colour out, loads a scene and fades back in.
 using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,4 +1,3 @@
-// The project's course Baboo_01 (scene Baboo_01_Main).
 using Sounds;
 
 public class Baboo_01 : Courses

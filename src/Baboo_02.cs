@@ -1,4 +1,3 @@
-// The project's course Baboo_02 (scene Baboo_02_Main).
 using Sounds;
 
 public class Baboo_02 : Courses

@@ -1,4 +1,3 @@
-// The project's course Baboo_03 (scene Baboo_03_Main).
 using Sounds;
 
 public class Baboo_03 : Courses

@@ -1,4 +1,3 @@
-// The project's course Baboo_04 (scene Baboo_04_Main).
 using Sounds;
 
 public class Baboo_04 : Courses

@@ -1,4 +1,3 @@
-// The project's base of the older steering handlers: steering and drift state fed by the screen buttons.
 using UnityEngine;
 
 public abstract class BaseControlHandler : MonoBehaviour

@@ -1,4 +1,3 @@
-// The project's boost pad: a racer driving over it gets a short boost.
 using UnityEngine;
 
 public class BoostPad : MonoBehaviour

@@ -1,4 +1,3 @@
-// The project's goal marker: the start and end lines of a track, tagged finish.
 using UnityEngine;
 
 public class Checkpoint : MonoBehaviour

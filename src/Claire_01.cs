@@ -1,4 +1,3 @@
-// The project's course Claire_01 (scene Claire_01_Main).
 using Sounds;
 
 public class Claire_01 : Courses

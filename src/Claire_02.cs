@@ -1,4 +1,3 @@
-// The project's course Claire_02 (scene Claire_02_Main).
 using Sounds;
 
 public class Claire_02 : Courses

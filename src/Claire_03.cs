@@ -1,4 +1,3 @@
-// The project's course Claire_03 (scene Claire_03_Main).
 using Sounds;
 
 public class Claire_03 : Courses

@@ -1,4 +1,3 @@
-// The project's course Claire_04 (scene Claire_04_Main).
 using Sounds;
 
 public class Claire_04 : Courses

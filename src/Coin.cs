@@ -1,4 +1,3 @@
-// The project's coin: collected by driving through it, it charges the racer's boost.
 using System.Collections;
 using UnityEngine;
 

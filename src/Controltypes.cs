@@ -1,4 +1,3 @@
-// The project's input kinds; the first member is EventSystemController's start-up value.
 /// <summary>
 /// TOUCH is first: EventSystemController starts as TOUCH, so on Android TV its Awake really
 /// switches to GAMEPAD (turning gamepad navigation on) before it locks the device.

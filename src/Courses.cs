@@ -1,4 +1,3 @@
-// The project's course data: the race tracks, their scenes, music and reference times.
 using Sounds;
 
 /// <summary>

@@ -1,4 +1,3 @@
-// The project's download screen: shows a text and follows a progress function through the Tachometer beside it.
 using System;
 using UnityEngine;
 

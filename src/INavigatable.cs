@@ -1,4 +1,3 @@
-// The project's fixed menu navigation: the neighbours to move to in each direction.
 using UnityEngine.UI;
 
 public interface INavigatable

@@ -1,4 +1,3 @@
-// The project's network handler interface: what the network components ask of the handler.
 using UnityEngine;
 
 public interface I_WK_NetworkHandler

@@ -1,4 +1,3 @@
-// The project's course Ion_01 (scene Ion_01_Main).
 using Sounds;
 
 public class Ion_01 : Courses

@@ -1,4 +1,3 @@
-// The project's item factory: the pools of level items and the inventory item of each item type.
 using UnityEngine;
 using UnityEngine.Networking;
 

@@ -1,4 +1,3 @@
-// The project's item box: a racer driving through it asks for an item, and it comes back.
 using System.Collections;
 using UnityEngine;
 

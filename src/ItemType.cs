@@ -1,4 +1,3 @@
-// The project's pick-up item kinds; sent over the network as int, so all peers share this order.
 public enum ItemType
 {
     standardWeapon,

@@ -1,4 +1,3 @@
-// The project's kart bodies.
 public enum KartTypes
 {
     baseKart

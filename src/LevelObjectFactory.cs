@@ -1,4 +1,3 @@
-// The project's level object factory: the pool of coins a hit racer loses.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-// The project's level selection screen: holds the parent of its track buttons.
 using UnityEngine;
 
 public class LevelSelectionManager : MonoBehaviour

@@ -1,4 +1,3 @@
-// The project's loading screen header: shows the localized text of a key.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-// The project's loading view: its texts and a progress bar.
 using UnityEngine;
 using UnityEngine.UI;
 

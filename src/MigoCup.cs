@@ -1,4 +1,3 @@
-// The project's sixth cup (CupSetup.cups[5]), which has no courses yet.
 public class MigoCup : CupSetup
 {
     public MigoCup()

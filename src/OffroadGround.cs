@@ -1,4 +1,3 @@
-// The project's ground marker: the kind of ground a road collider is.
 using UnityEngine;
 
 public class OffroadGround : MonoBehaviour

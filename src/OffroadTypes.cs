@@ -1,4 +1,3 @@
-// The project's ground kinds off the road; asphalt is none of them.
 public enum OffroadTypes
 {
     none,

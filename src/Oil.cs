@@ -1,4 +1,3 @@
-// The project's oil puddle: a dropped item that sends racers driving into it sliding.
 using UnityEngine;
 
 /// <summary>

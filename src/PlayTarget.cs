@@ -1,4 +1,3 @@
-// The project's sound effect target (the code uses no member).
 public enum PlayTarget
 {
 }

@@ -1,4 +1,3 @@
-// The project's content keys unlocked by a purchase.
 public enum PurchaseLock
 {
     cup_girl,

@@ -1,4 +1,3 @@
-// The project's race speed classes; the values 0..3 index score tables and are saved.
 public enum RaceSpeed
 {
     ccm50,

@@ -1,4 +1,3 @@
-// The project's racer animation base: racer events run the actions of the animation handler.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

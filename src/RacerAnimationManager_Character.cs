@@ -1,4 +1,3 @@
-// The project's driver animation manager: the driver's events and the item shown in its hand.
 using System.Collections;
 using UnityEngine;
 

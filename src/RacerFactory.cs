@@ -1,4 +1,3 @@
-// The project's racer factory: builds kart and driver visuals and registers racers for the race.
 using UnityEngine;
 
 /// <summary>

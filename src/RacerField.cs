@@ -1,4 +1,3 @@
-// The project's character editor field: shows one player's racer on a base tinted in the racer colour.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-// The project's racing player: one racer's name, look, round results and the racer it spawns and speaks for on the network.
 using System;
 using UnityEngine;
 using UnityEngine.Networking;

@@ -1,4 +1,3 @@
-// The project's racer choice holder: the racer type a character button selects.
 using UnityEngine;
 
 public class RacerTypeDropdown : MonoBehaviour

@@ -1,4 +1,3 @@
-// The project's racer characters.
 public enum RacerTypes
 {
     girl,

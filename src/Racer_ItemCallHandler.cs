@@ -1,4 +1,3 @@
-// The project's item call handler: the register of live items and the relay of item events to the server.
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,4 +1,3 @@
-// The project's racing server manager: seats local and AI players, sets them up for a race and starts the next one.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;

@@ -1,4 +1,3 @@
-// The project's render-on-top container: tells listeners when it is enabled or disabled.
 using System;
 using UnityEngine;
 

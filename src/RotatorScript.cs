@@ -1,4 +1,3 @@
-// The project's rotator: turns its transform about an axis at an angular velocity.
 using UnityEngine;
 
 public class RotatorScript : MonoBehaviour

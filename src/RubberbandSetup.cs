@@ -1,4 +1,3 @@
-// The project's rubber-band setup: the AI racer personalities of one speed class.
 /// <summary>
 /// Gaps are in track units, skills are chances 0..1 and speed values are fractions of the top speed.
 /// </summary>

@@ -1,4 +1,3 @@
-// The project's causes that change a racer's steering.
 public enum SteeringAdjustmentTypes
 {
     drifting,

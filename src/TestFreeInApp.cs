@@ -1,4 +1,3 @@
-// The project's free in-app test panel: the click counters its buttons raise.
 using UnityEngine;
 
 public class TestFreeInApp : MonoBehaviour

@@ -1,4 +1,3 @@
-// The project's localized label: sets the Text beside it from one or two localization keys.
 using UnityEngine;
 using UnityEngine.UI;
 

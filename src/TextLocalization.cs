@@ -1,4 +1,3 @@
-// The project's text localization: one key = text table per language under Resources/Localization.
 using System.Collections.Generic;
 using UnityEngine;
 

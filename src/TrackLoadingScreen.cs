@@ -1,4 +1,3 @@
-// The project's track loading screen: shows a text and, when given, a progress function.
 using System;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-// The project's tutorial steps; LevelTutorialManager advances by +1, so the order is the step order.
 public enum TutorialStates
 {
     baseControlls,

@@ -1,4 +1,3 @@
-// The project's UI fader: fades its CanvasGroup, or else its Graphic, in and out.
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-// The project's UI flip-book: cycles an Image through sprites and shows a description.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-// The project's achievement manager: unlocks drivers, cups and tracks from the loaded profile's progress.
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,4 +1,3 @@
-// The project's network log: the four levels the network code writes at, over the engine's log.
 using UnityEngine;
 
 public class WK_Debug

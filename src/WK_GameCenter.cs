@@ -1,4 +1,3 @@
-// The project's games-service glue: leaderboards and achievements through UnityEngine.Social.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,3 @@
-// The project's leaderboard factory: the profile's bests per leaderboard and the board for a race.
 using System.Collections.Generic;
 using Ralrenix;
 

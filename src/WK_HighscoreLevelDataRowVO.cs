@@ -1,4 +1,3 @@
-// The project's highscore table row: the labels of one profile's entry.
 using UnityEngine;
 using UnityEngine.UI;
 

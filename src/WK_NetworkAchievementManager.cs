@@ -1,4 +1,3 @@
-// The project's LAN achievement manager: one object kept for the length of a network session.
 using UnityEngine;
 
 /// <summary>

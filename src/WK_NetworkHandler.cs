@@ -1,4 +1,3 @@
-// The project's network handler: the one entry the menus and the race use to start, run and end network play.
 using System;
 using System.Collections;
 using UnityEngine;

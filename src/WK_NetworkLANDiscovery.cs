@@ -1,4 +1,3 @@
-// The project's LAN discovery: broadcasts this host's game and hands on the games heard from others.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-// The project's networked player: the register of all players, readiness and the round steps the server waits on.
 using UnityEngine;
 using UnityEngine.Networking;
 

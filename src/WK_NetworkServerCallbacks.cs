@@ -1,4 +1,3 @@
-// The project's per-round server callbacks: the networked object through which the server walks every client through a game round.
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;

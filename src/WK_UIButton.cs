@@ -1,4 +1,3 @@
-// The project's menu button: a Button that knows whether its lock add-ons still lock it.
 using UnityEngine.UI;
 
 public class WK_UIButton : Button

@@ -1,4 +1,3 @@
-// The project's generic MonoBehaviour singleton: the first instance registers itself, later copies destroy themselves.
 using UnityEngine;
 
 public class WonderSingleton<T> : MonoBehaviour where T : MonoBehaviour

@@ -1,4 +1,3 @@
-// The project's common helpers: platform, language and network queries and shared UI constants.
 using System.Globalization;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-// The project's older touch manager: reports vertical swipes by the screen half they start in.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
