@@ -51,23 +51,23 @@ public static class AutoFade
     }
 
     /// <summary>
-    /// Fades to the predefined colour over fadeOutTime, shows the standard loading screen (faded in
-    /// when fadeLoadingScreen) if asked, loads the scene and fades back over fadeInTime.
+    /// Fades to the predefined colour over fadeOutTime, shows the standard loading screen if asked,
+    /// loads the scene (on top of the open ones when additive) and fades back over fadeInTime.
     /// </summary>
-    public static void LoadScenePredefinedColorFade(string scene, float fadeOutTime, float fadeInTime, LoadingScreenType loadingScreen, bool fadeLoadingScreen = true)
+    public static void LoadScenePredefinedColorFade(string scene, float fadeOutTime, float fadeInTime, LoadingScreenType loadingScreen, bool additive = false)
     {
         Instance.StopAllCoroutines();
-        Instance.StartCoroutine(LoadSceneCo(scene, fadeOutTime, fadeInTime, loadingScreen, fadeLoadingScreen));
+        Instance.StartCoroutine(LoadSceneCo(scene, fadeOutTime, fadeInTime, loadingScreen, additive));
     }
 
-    static IEnumerator LoadSceneCo(string scene, float fadeOutTime, float fadeInTime, LoadingScreenType loadingScreen, bool fadeLoadingScreen)
+    static IEnumerator LoadSceneCo(string scene, float fadeOutTime, float fadeInTime, LoadingScreenType loadingScreen, bool additive)
     {
         yield return Instance.StartCoroutine(FadeQuad(0f, 1f, fadeOutTime, PredefinedColor));
         if (loadingScreen == LoadingScreenType.StandardLoadingScreen && LoadingScreen.instance != null)
         {
-            LoadingScreen.instance.ActivateSimpleLoadingScreen(fadeLoadingScreen);
+            LoadingScreen.instance.ActivateSimpleLoadingScreen(true);
         }
-        SceneManager.LoadScene(scene);
+        SceneManager.LoadScene(scene, additive ? LoadSceneMode.Additive : LoadSceneMode.Single);
         yield return null;
         yield return Instance.StartCoroutine(FadeQuad(1f, 0f, fadeInTime, PredefinedColor));
     }

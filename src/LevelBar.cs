@@ -138,8 +138,8 @@ public class LevelBar : MonoBehaviour
     public void SetScoreInstant(float score)
     {
         base.StopAllCoroutines();
-        this.SetSubTitle(score);
         this.SetScore(score);
+        this.SetSubTitle(this.restPoints);
         for (int i = (int)this.lastLevel; i < this.currentLevel; i++)
         {
             this.LevelUp(i + 1); // LEVEL UP ALL THE LEVELS IN BETWEEN

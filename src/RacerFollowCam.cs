@@ -304,10 +304,10 @@ public class RacerFollowCam : MonoBehaviour
 					yield return StartCoroutine(MoveToTargetPointCo(positions[i].tr, i < positions.Length - 1 ? positions[i + 1].tr : null, positions[i].speed, i == 0 ? 0.5f : 0f, i == positions.Length - 1 ? 5f : 0f));
 				}
 			}
-			// Not awaited: the follow logic in LateUpdate fades in over one second while the HUD
-			// and callback proceed.
-			StartCoroutine(MoveToStartStateCo());
 		}
+		// Not awaited: the follow logic in LateUpdate fades in over one second while the HUD
+		// and callback proceed.
+		StartCoroutine(MoveToStartStateCo());
 
 		WK_HUDScreenManager.instance.ShowBlackBorders(false);
 

@@ -147,7 +147,7 @@ public static class ScoreTable
         int points;
         // Index = speed*3 + (3 - place). For example, speed 1 and place 1 give index 5, which is
         // 30.
-        if ((int)value >= 4)
+        if ((int)value >= 4 || place == -1)
             points = 0;
         else
             points = timeBeatenPoints[(((int)value) * 3) + (3 - place)];

@@ -425,16 +425,14 @@ public class SoundManager : MonoBehaviour
             yield return null;
             t += Time.deltaTime;
 
-            musicFade = Mathf.Lerp(1, 0, (float)(t / fadeTime));
-            musicSource.volume = (Profile.IsProfileLoaded ? Profile.LoadedProfile.volumeMusic : 1) * musicFade;
-            // Checked after the volume write, so one faded frame can still land before
-            // ChangeMusic's volume applies.
             if (stopFade)
             {
                 musicFade = 1;
                 stopFade = false;
                 yield break;
             }
+            musicFade = Mathf.Lerp(1, 0, (float)(t / fadeTime));
+            musicSource.volume = (Profile.IsProfileLoaded ? Profile.LoadedProfile.volumeMusic : 1) * musicFade;
         }
 
         if (musicFade == 0)

@@ -627,7 +627,7 @@ public class TrackManager : MonoBehaviour
         int pos = GetRacerPos(racer);
         if (pos == 1)
             return -1;
-        return GetDistanceBetweenRacers(GetRacerByPosition(1), racer);
+        return GetDistanceBetweenRacers(racer, GetRacerByPosition(1));
     }
 
     public float GetDistanceToNextRacer(Racer racer)
@@ -635,7 +635,7 @@ public class TrackManager : MonoBehaviour
         int pos = GetRacerPos(racer);
         if (pos == 1)
             return -1;
-        return GetDistanceBetweenRacers(GetRacerByPosition(pos - 1), racer);
+        return GetDistanceBetweenRacers(racer, GetRacerByPosition(pos - 1));
     }
 
     public float GetDistanceToPreviousRacer(Racer racer)
@@ -643,7 +643,7 @@ public class TrackManager : MonoBehaviour
         int pos = GetRacerPos(racer);
         if (pos == racerCount)
             return -1;
-        return GetDistanceBetweenRacers(racer, GetRacerByPosition(pos + 1));
+        return GetDistanceBetweenRacers(GetRacerByPosition(pos + 1), racer);
     }
 
     public float GetDistanceBetweenRacers(Racer one, Racer two)
@@ -803,7 +803,7 @@ public class TrackManager : MonoBehaviour
                     }
                 }
                 timeStamp += UnityEngine.Random.Range(1f, 2f);
-                bestRacer.player.FinishRace(RaceManager.instance.RaceTime);
+                bestRacer.player.FinishRace(timeStamp);
             }
         }
         else
@@ -815,7 +815,7 @@ public class TrackManager : MonoBehaviour
                 if (!racerToData[racer].finishedRace)
                 {
                     timeStamp += UnityEngine.Random.Range(1f, 2f);
-                    racer.player.FinishRace(RaceManager.instance.RaceTime);
+                    racer.player.FinishRace(timeStamp);
                 }
             }
         }

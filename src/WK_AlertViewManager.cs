@@ -243,19 +243,21 @@ public class WK_AlertViewManager : WK_BasicScreenManager
     #endregion
 
     /// <summary>
-    /// Callbacks are cleared after the call, so a callback that opens a new alert loses the new
+    /// Callbacks are cleared before the call, so a callback that opens a new alert keeps the new
     /// alert's callbacks.
     /// </summary>
     private void CallFailure()
     {
-        if (failure != null) failure();
+        Action callback = failure;
         ClearCallbacks();
+        if (callback != null) callback();
     }
 
     private void CallSuccess()
     {
-        if (success != null) success();
+        Action callback = success;
         ClearCallbacks();
+        if (callback != null) callback();
     }
 
 

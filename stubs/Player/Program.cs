@@ -1,4 +1,4 @@
-// Stand-in for the engine's player: builds the boot scene's object and runs the player loop until the title scene is up.
+// Stand-in for the engine's player: builds the boot scene's object, runs the player loop until the title scene is up, then quits.
 using System;
 using StandIn;
 using UnityEngine;
@@ -14,7 +14,8 @@ public static class Program
         bool title = Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Startscreen", 600);
         Engine.RunSeconds(1f);
         Console.WriteLine("profiles: " + Profile.AllProfiles.Count + ", device strength: " + DeviceInfo.strength
-            + ", particle quality: " + GraphicsSetup.instance.ParticleEffects);
+            + ", device fps: " + DeviceInfo.DeviceFPS + ", particle quality: " + GraphicsSetup.instance.ParticleEffects);
+        Engine.Quit();
         return title ? 0 : 1;
     }
 }

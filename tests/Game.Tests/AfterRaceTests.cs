@@ -306,6 +306,31 @@ public class AfterRaceTests : EngineTest
         Assert.Equal(new[] { 53, 1, 53 }, new[] { saved.experiencePoints, saved.playerLevel, Track(saved, 1).BestScore });
     }
 
+    [Fact]
+    public void A_skipped_slow_time_trial_scores_no_time_beaten_points_and_shows_the_points_still_missing()
+    {
+        Profile.PlayerProfile ann = Profile.CreateAccount("Ann");
+        RaceManager rm = Race(RaceSetupVO.GameMode.TimeTrial, track: 1);
+        rm.raceSetupVO.raceSpeed = RaceSpeed.ccm200;
+        Racer me = Join("Ann", human: true);
+        Collect(rm, me);
+        Set(rm, "raceTime", 999f);
+        Finish(me, 999f);
+        me.onRaceFinished();
+
+        GameObject screen = ScoreScreen();
+        screen.SetActive(true);
+        Engine.Step();
+        WK_ScoreMenu menu = screen.GetComponent<WK_ScoreMenu>();
+        menu.Click_Next();
+        Engine.Step();
+        menu.Click_Next();
+        Engine.Step();
+        Assert.Equal(new[] { "0", "0" }, Labels(screen, "Rows/ScoreRow/ScoreColumn/Place/", "Value/Text", "Points/Text"));
+        ScoreTable.GetCurrentLevel(Saved(ann).experiencePoints, out _, out float rest);
+        Assert.Equal((int)rest + " POINTS", Label(screen, "Rows/LowerRow/LevelBar/Bar/BarAndSubtitle/SubTitle"));
+    }
+
     // ---------- 28: cup ranking and podium ----------
 
     /// <summary>A cup racer with the points and stars of the cup's earlier races.</summary>

@@ -355,7 +355,7 @@ public class MenuFlowTests : EngineTest
     public void A_faded_scene_change_shows_the_loading_screen_until_it_is_dismissed()
     {
         LoadingScreen screen = BuildLoadingScreen();
-        AutoFade.LoadScenePredefinedColorFade("HelpScene", 0.2f, 0.2f, AutoFade.LoadingScreenType.StandardLoadingScreen, true);
+        AutoFade.LoadScenePredefinedColorFade("HelpScene", 0.2f, 0.2f, AutoFade.LoadingScreenType.StandardLoadingScreen);
 
         Assert.True(Engine.RunUntil(() => screen.IsVisible, 60));
         Assert.Equal("Loading", Header(screen));

@@ -260,6 +260,12 @@ public class MenuTests : EngineTest
 
         m.alert.btContinue.GetComponent<Button>().onClick.Invoke();
         Assert.Equal("MIRABEL", Profile.LoadedProfile.PlayerName);
+        // With another profile there, the tutorial question follows with its own answers.
+        Assert.Equal("HI MIRABEL!", m.alert.transform.Find("textTitle").GetComponent<Text>().text);
+        m.alert.btCancel.GetComponent<Button>().onClick.Invoke();
+        Engine.RunSeconds(1f);
+        Assert.Same(m.screens["mainMenu"], m.Active);
+        Assert.False(m.menu.blockScreen.activeSelf);
         var setup = RaceSetupVO.CreateEmpty();
         setup.raceSpeed = RaceSpeed.ccm200;
         setup.cupID = 1;

@@ -97,7 +97,7 @@ public class NetworkStoreTests : EngineTest
         Set(menu, "fullscreenControlOverviewPanel", Panel("ControlOverview").AddComponent<MainMenuControlOverviewPanel>());
         Set(menu, "moreAppsController", Panel("MoreApps").AddComponent<MoreAppsViewControllerGUI>());
         menu.blockScreen = Panel("Block");
-        foreach (string f in new[] { "androidGuideButton", "mainMenu_main", "modeselect_main", "TimeTrialButton", "championship_main", "characterEditor_main", "settings_main", "inAppPurchase_main", "net_loading_main", "net_lobby_main" })
+        foreach (string f in new[] { "androidGuideButton", "mainMenu_main", "modeselect_main", "TimeTrialButton", "championship_main", "characterEditor_main", "settings_main", "inAppPurchase_main", "net_loading_main", "net_lobby_main", "submenuIOSScreen_main" })
             Set(menu, f, Panel(f));
         GameObject levels = Panel("levelselect_main");
         levels.AddComponent<CanvasGroup>();
@@ -347,24 +347,33 @@ public class NetworkStoreTests : EngineTest
     {
         BuildMenu();
         UniWebView webView = null;
+        GameObject page = null;
         SceneManager.sceneLoaded += (scene, mode) =>
         {
             if (scene.name != "HelpScene") return;
             GameObject go = new GameObject("WebView");
             webView = go.AddComponent<UniWebView>();
-            go.AddComponent<WK_UnityWebView>();
+            page = new GameObject("HelpCanvas");
+            Set(go.AddComponent<WK_UnityWebView>(), "sceneObjects", new[] { page });
         };
         menu.Click_GuideAndManual();
         Engine.RunFrames(3);
         Assert.Equal("guideAndManual", State());
         WKParentalGate.Instance.checkResult(Answer(true));
         Assert.True(Engine.RunUntil(() => webView != null, 200));
-        Assert.Equal("HelpScene", SceneManager.GetActiveScene().name);
         Engine.Step();
         Assert.True(webView.toolBarShown);
 
-        // The page's other messages change nothing; closing the view goes back to the main menu.
+        // The page's other messages change nothing; its close message hands back to the menu's
+        // start screen; the toolbar's done button loads the main menu.
         webView.SendMessage("ReceivedMessage", "uniwebview://open?page=2");
+        Engine.Step();
+        Assert.Equal("guideAndManual", State());
+        webView.SendMessage("ReceivedMessage", "uniwebview://close");
+        Engine.RunSeconds(1f);
+        Assert.Equal("startScreen", State());
+        Assert.True(page == null);
+        Assert.False(LoadingScreen.instance.IsVisible);
         webView.SendMessage("WebViewDone", "");
         Engine.RunFrames(2);
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);

@@ -50,6 +50,26 @@ public class RaceItemTests : EngineTest
     }
 
     [Fact]
+    public void Item_odds_read_the_gaps_to_the_karts_ahead_and_behind()
+    {
+        Racer me = StartRace();
+        var racers = RaceManager.instance.allRacers;
+        TrackManager track = TrackManager.instance;
+        foreach (Racer r in racers)
+            RaceScene.Place(r, 0.02f);
+        for (int i = 0; i < racers.Count; i++)
+            RaceScene.Place(racers[i], racers[i] == me ? 0.10f : 0.15f + 0.03f * i);
+        Racer next = track.GetRacerByPosition(racers.Count - 1);
+        Racer first = track.GetRacerByPosition(1);
+        Assert.Equal(racers.Count, track.GetRacerPos(me));
+        float len = track.TrackLength;
+        Assert.InRange(track.GetDistanceToNextRacer(me), 0.07f * len, 0.09f * len);
+        Assert.InRange(track.GetDistanceToFirstRacer(me), 0.19f * len, 0.21f * len);
+        Assert.Equal(track.GetDistanceToNextRacer(me), track.GetDistanceToPreviousRacer(next));
+        Assert.Equal(-1f, track.GetDistanceToFirstRacer(first));
+    }
+
+    [Fact]
     public void Ball_used_from_the_HUD_button_flies_and_hits_another_kart()
     {
         Racer me = StartRace();
@@ -284,6 +304,15 @@ public class RaceItemTests : EngineTest
         Assert.True(engine.volume > 0f);
         me.MuteRacer(true);
         Assert.Equal(0f, engine.volume);
+    }
+
+    [Fact]
+    public void Without_fly_in_points_the_camera_swings_in_then_follows_the_kart()
+    {
+        Racer me = StartRace();
+        RaceScene.Place(me, 0.25f);
+        Engine.RunSeconds(1f);
+        Assert.True(Vector3.Distance(me.cam.transform.position, me.Position) < 0.5f);
     }
 
     [Fact]

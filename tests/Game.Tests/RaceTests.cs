@@ -37,6 +37,10 @@ public class RaceTests : EngineTest
         Engine.RunSeconds(30.5f);
         Assert.All(race.allRacers, r => Assert.True(r.finishedRace));
         Assert.Equal(Enumerable.Range(1, 6), race.allRacers.Select(r => r.Ranking).OrderBy(x => x));
+        // The timer's finishers get times 1 to 2 s apart, in their order.
+        float[] times = race.allRacers.OrderBy(r => r.Ranking).Select(r => r.player.RaceTime).ToArray();
+        for (int i = 2; i < times.Length; i++)
+            Assert.InRange(times[i] - times[i - 1], 1f, 2f);
     }
 
     [Fact]

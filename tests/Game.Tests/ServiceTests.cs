@@ -69,6 +69,7 @@ public class ServiceTests : EngineTest
         Engine.RunSeconds(1f);
         Assert.True(music.isPlaying);
         Assert.Equal("musicClaireLevel", music.clip.name);
+        Assert.Equal(0.8f, music.volume, 3);
     }
 
     [Fact]
@@ -96,9 +97,10 @@ public class ServiceTests : EngineTest
     {
         DeviceInfo.instance.StartNewGameToTrack(Setup(RaceSetupVO.GameMode.SingleMatch));
         Engine.RunSeconds(31f);
-        // The round is evaluated when the kept object is torn down (the app closes).
-        Object.Destroy(DeviceInfo.instance.gameObject);
+        // The round is evaluated when the kept object is torn down as the app quits; the next start reads it.
+        Application.Quit();
         Engine.Step();
+        Engine.Reset();
 
         Assert.Equal((int)DeviceInfo.StrengthType.fast, PlayerPrefs.GetInt("info_deviceTargetStrength"));
         float fps = PlayerPrefs.GetFloat("info_deviceStrength");

@@ -17,9 +17,16 @@ namespace StandIn
         /// <summary>Raised by Reset, so other stand-ins can clear their static state.</summary>
         public static event Action OnReset;
 
-        /// <summary>One frame: Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, end-of-frame coroutines, destroys, scene loads.</summary>
+        /// <summary>True once the application has quit: no frame runs until Reset (the next start).</summary>
+        public static bool HasQuit { get; private set; }
+
+        /// <summary>One frame: Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, end-of-frame coroutines, destroys, scene loads; then the quit, if the game asked for it.</summary>
         public static void Step()
         {
+            if (HasQuit)
+            {
+                return;
+            }
             FrameCount++;
             Time.Advance();
             Run(0);
@@ -35,6 +42,30 @@ namespace StandIn
             Coroutines.Tick(Coroutines.Point.EndOfFrame);
             World.ProcessDestroys();
             SceneManager.ProcessPending();
+            if (Application.quitRequested)
+            {
+                Quit();
+            }
+        }
+
+        /// <summary>The application's quit: OnApplicationQuit to every component, every object destroyed (OnDisable, OnDestroy), PlayerPrefs saved.</summary>
+        public static void Quit()
+        {
+            if (HasQuit)
+            {
+                return;
+            }
+            HasQuit = true;
+            foreach (Component c in World.components.ToArray())
+            {
+                var m = Messages.Find(c.GetType(), "OnApplicationQuit", 0);
+                if (m != null && !c.m_Destroyed && c is MonoBehaviour)
+                {
+                    Messages.Invoke(c, m, null);
+                }
+            }
+            World.Reset();
+            PlayerPrefs.Save();
         }
 
         static void Run(int message)
@@ -63,7 +94,7 @@ namespace StandIn
 
         public static void RunFrames(int n)
         {
-            for (int i = 0; i < n; i++)
+            for (int i = 0; i < n && !HasQuit; i++)
             {
                 Step();
             }
@@ -78,7 +109,7 @@ namespace StandIn
         /// <summary>Runs frames until cond() is true (checked before each frame); false if maxFrames ran out.</summary>
         public static bool RunUntil(Func<bool> cond, int maxFrames)
         {
-            for (int i = 0; i < maxFrames; i++)
+            for (int i = 0; i < maxFrames && !HasQuit; i++)
             {
                 if (cond())
                 {
@@ -108,6 +139,7 @@ namespace StandIn
             SceneManager.Reset();
             Time.Reset();
             FrameCount = 0;
+            HasQuit = false;
             OnReset?.Invoke();
         }
 

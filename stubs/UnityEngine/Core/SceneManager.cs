@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.SceneManagement (scenes without content; a load clears the non-kept objects).
+// Stand-in for the Unity engine: UnityEngine.SceneManagement (scenes without content; a single load clears the non-kept objects).
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -98,11 +98,15 @@ namespace UnityEngine.SceneManagement
                 {
                     s_Names.Add(name);
                 }
-                s_Active = new Scene { m_Name = name, m_BuildIndex = s_Names.IndexOf(name) };
+                Scene scene = new Scene { m_Name = name, m_BuildIndex = s_Names.IndexOf(name) };
+                if (mode == LoadSceneMode.Single)
+                {
+                    s_Active = scene;
+                }
                 op.m_Done = true;
                 try
                 {
-                    sceneLoaded?.Invoke(s_Active, mode);
+                    sceneLoaded?.Invoke(scene, mode);
                 }
                 catch (Exception e)
                 {
@@ -113,7 +117,7 @@ namespace UnityEngine.SceneManagement
                     var m = Messages.Find(c.GetType(), "OnLevelWasLoaded", 1);
                     if (m != null && !c.m_Destroyed && c is MonoBehaviour)
                     {
-                        Messages.Invoke(c, m, new object[] { s_Active.buildIndex });
+                        Messages.Invoke(c, m, new object[] { scene.buildIndex });
                     }
                 }
             }

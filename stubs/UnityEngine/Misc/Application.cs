@@ -18,7 +18,7 @@ namespace UnityEngine
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate = -1;
         public static SystemLanguage systemLanguage = SystemLanguage.English;
-        // What OpenURL and Quit were asked for (nothing opens, nothing quits).
+        // What OpenURL and Quit were asked for (nothing opens; the engine quits at the end of the frame).
         public static string lastOpenedURL;
         public static bool quitRequested;
 
