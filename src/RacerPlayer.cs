@@ -79,17 +79,42 @@ public class RacerPlayer : WK_NetworkPlayer
     }
 
     /// <summary>
-    /// Seconds a message takes to the other peers; none in one process.
+    /// Seconds a message takes between the player's device and the server: half the round trip of
+    /// its connection. The server's own players (the host's, the AI) have none.
     /// </summary>
     public float ConnectionLag
     {
-        get { return 0f; }
+        get
+        {
+            if (!isServer)
+            {
+                return WK_NetworkInfo.Client.GetRTT() / 2000f;
+            }
+            if (connection == null || connection.hostId < 0)
+            {
+                return 0f;
+            }
+            byte error;
+            return NetworkTransport.GetCurrentRTT(connection.hostId, connection.connectionId, out error) / 2000f;
+        }
     }
 
     public float NetworkboostFillState
     {
         get { return boostFillState; }
-        set { SetSyncVar(value, ref boostFillState, 1u); }
+        set { SetSyncVar(value, ref boostFillState, 4u); }
+    }
+
+    public string NetworkplayerName
+    {
+        get { return playerName; }
+        set { SetSyncVar(value, ref playerName, 8u); }
+    }
+
+    public RacerVisualSetup NetworkvisualSetup
+    {
+        get { return visualSetup; }
+        set { SetSyncVar(value, ref visualSetup, 16u); }
     }
 
     /// <summary>
@@ -99,27 +124,53 @@ public class RacerPlayer : WK_NetworkPlayer
     {
         if (isLocalPlayer)
         {
-            playerName = localPlayerID == 0 && Profile.IsProfileLoaded ? Profile.LoadedProfile.PlayerName : "Player " + (localPlayerID + 1);
+            Cmd_SetPlayerName(localPlayerID == 0 && Profile.IsProfileLoaded ? Profile.LoadedProfile.PlayerName : "Player " + (localPlayerID + 1));
         }
     }
 
-    /// <summary>
-    /// Takes a copy in the racer type's colour, so later changes to the caller's setup stay there.
-    /// </summary>
-    public void ChangeVisualSetup(RacerVisualSetup setup)
+    [Command]
+    void Cmd_SetPlayerName(string name)
     {
-        RacerVisualSetup copy = new RacerVisualSetup();
-        copy.racerType = setup.racerType;
-        copy.kartType = setup.kartType;
-        copy.racerColor = RacerVisualSetup.RacerColor(setup.racerType);
-        visualSetup = copy;
+        NetworkplayerName = name;
     }
 
     /// <summary>
-    /// Sent by the server before a round: the start position, fresh health and time, and the last
-    /// round's result added to the totals. An AI takes its racer's name.
+    /// The server takes a copy in the racer type's colour, so later changes to the caller's setup
+    /// stay there.
     /// </summary>
-    public void CallRpc_SetupPlayer(int startRank)
+    public void ChangeVisualSetup(RacerVisualSetup setup)
+    {
+        Cmd_ChangeVisualSetup(setup.racerType, setup.kartType);
+    }
+
+    [Command]
+    void Cmd_ChangeVisualSetup(RacerTypes racerType, KartTypes kartType)
+    {
+        RacerVisualSetup copy = new RacerVisualSetup();
+        copy.racerType = racerType;
+        copy.kartType = kartType;
+        copy.racerColor = RacerVisualSetup.RacerColor(racerType);
+        NetworkvisualSetup = copy;
+    }
+
+    /// <summary>
+    /// The server sets the player up before a round: an AI takes its racer's name, and every peer
+    /// takes the start position, fresh health and time, and the last round's result added to the
+    /// totals.
+    /// </summary>
+    public void SetupPlayer(int startRank)
+    {
+        NetworkboostFillState = 0f;
+        if (!isPlayerControlled)
+        {
+            NetworkplayerName = RacerFactory.TypeToRacerName(visualSetup.racerType);
+        }
+        StartRoundSteps();
+        Rpc_SetupPlayer(startRank);
+    }
+
+    [ClientRpc]
+    void Rpc_SetupPlayer(int startRank)
     {
         this.startRank = startRank;
         starsBeforeRound = RacerStars;
@@ -127,11 +178,6 @@ public class RacerPlayer : WK_NetworkPlayer
         rank = 0;
         health = 1f;
         raceTime = 0f;
-        boostFillState = 0f;
-        if (!isPlayerControlled)
-        {
-            playerName = RacerFactory.TypeToRacerName(visualSetup.racerType);
-        }
         ReportPlayerSetup();
     }
 
@@ -179,10 +225,28 @@ public class RacerPlayer : WK_NetworkPlayer
     }
 
     /// <summary>
-    /// Reaches every peer once: the finish is entered on the track, and when every player of this
-    /// device is through the race ends here.
+    /// The server or the player's own device sends the finish; it reaches every peer once.
     /// </summary>
     public void FinishRace(float time)
+    {
+        if (isServer || hasAuthority)
+        {
+            Cmd_FinishRace(time);
+        }
+    }
+
+    [Command]
+    void Cmd_FinishRace(float time)
+    {
+        Rpc_FinishRace(time);
+    }
+
+    /// <summary>
+    /// The finish is entered on the track, and when every player of this device is through the
+    /// race ends here.
+    /// </summary>
+    [ClientRpc]
+    void Rpc_FinishRace(float time)
     {
         if (racer == null || racer.finishedRace)
         {
@@ -198,7 +262,7 @@ public class RacerPlayer : WK_NetworkPlayer
     }
 
     /// <summary>
-    /// The final place, given on every peer as finishers come in.
+    /// The final place, given by each peer's track as the finishes come in (Rpc_FinishRace).
     /// </summary>
     public void UpdateRank(int rank)
     {
@@ -211,9 +275,15 @@ public class RacerPlayer : WK_NetworkPlayer
 
     /// <summary>
     /// The server draws the item, weighted by the racer's place and gaps (ItemPropabilityManager),
-    /// and hands it to the racer.
+    /// and hands it to the racer, whose item then comes into its hand on every peer.
     /// </summary>
     public void AskForItem()
+    {
+        Cmd_AskForItem();
+    }
+
+    [Command]
+    void Cmd_AskForItem()
     {
         TrackManager track = TrackManager.instance;
         int position = track.GetRacerPos(racer);
@@ -243,10 +313,22 @@ public class RacerPlayer : WK_NetworkPlayer
         }
     }
 
+    public void AskForItemUse(bool forward)
+    {
+        Cmd_AskForItemUse(forward);
+    }
+
+    [Command]
+    void Cmd_AskForItemUse(bool forward)
+    {
+        Rpc_UseItem(forward);
+    }
+
     /// <summary>
     /// The held item is used on every peer (each counts down its loads).
     /// </summary>
-    public void AskForItemUse(bool forward)
+    [ClientRpc]
+    void Rpc_UseItem(bool forward)
     {
         if (racer != null && racer.item != null)
         {
@@ -259,6 +341,18 @@ public class RacerPlayer : WK_NetworkPlayer
     /// </summary>
     public void SpawnLostCoins(Vector3 origin, int[] directions)
     {
+        Cmd_SpawnLostCoins(origin, directions);
+    }
+
+    [Command]
+    void Cmd_SpawnLostCoins(Vector3 origin, int[] directions)
+    {
+        Rpc_SpawnLostCoins(origin, directions);
+    }
+
+    [ClientRpc]
+    void Rpc_SpawnLostCoins(Vector3 origin, int[] directions)
+    {
         if (racer != null)
         {
             racer.SpawnLostCoinsSync(origin, directions);
@@ -270,7 +364,63 @@ public class RacerPlayer : WK_NetworkPlayer
     /// </summary>
     public void HitRacerWithAuthority(Racer target, Vector3 hitPosition)
     {
-        ActionHandler.instance.HitCar(target, hitPosition);
+        Cmd_HitRacer(target.player.netId, hitPosition);
+    }
+
+    [Command]
+    void Cmd_HitRacer(NetworkInstanceId target, Vector3 hitPosition)
+    {
+        RacerPlayer player = (RacerPlayer)GetPlayerByNetID(target);
+        if (player != null && player.racer != null)
+        {
+            ActionHandler.instance.HitCar(player.racer, hitPosition);
+        }
+    }
+
+    // Items this device's racers hit, despawn or set off while the server holds authority over
+    // them (Racer_ItemCallHandler): the server carries it out.
+
+    [Command]
+    public void Cmd_HitItem(NetworkInstanceId item, NetworkInstanceId other)
+    {
+        LevelItemBase self = Racer_ItemCallHandler.Find(item);
+        LevelItemBase hit = Racer_ItemCallHandler.Find(other);
+        if (self != null && hit != null)
+        {
+            self.GetHitByOtherItem(hit);
+        }
+    }
+
+    [Command]
+    public void Cmd_DespawnItem(NetworkInstanceId item)
+    {
+        LevelItemBase found = Racer_ItemCallHandler.Find(item);
+        if (found != null)
+        {
+            found.CallRpc_SetInactive();
+        }
+    }
+
+    /// <summary>
+    /// Every peer learns that the mine went off; only the bomb owner's peer applies the blast.
+    /// </summary>
+    [Command]
+    public void Cmd_TriggerMine(NetworkInstanceId bomb)
+    {
+        if (Racer_ItemCallHandler.Find(bomb) is Waterbomb)
+        {
+            Rpc_MineTriggered(bomb);
+        }
+    }
+
+    [ClientRpc]
+    void Rpc_MineTriggered(NetworkInstanceId bomb)
+    {
+        Waterbomb found = Racer_ItemCallHandler.Find(bomb) as Waterbomb;
+        if (found != null)
+        {
+            found.WasTriggered();
+        }
     }
 
     public void ChangeState(int state, bool withAuthority)
@@ -305,11 +455,41 @@ public class RacerPlayer : WK_NetworkPlayer
 
     /// <summary>
     /// Relayed through the server to every peer's racer. With authority the sender carries it out
-    /// at once and the relay passes it by; in one process either way is this one call.
+    /// at once and names its own player, so the relay passes by that device.
     /// </summary>
     void ChangeState(int state, float value, Vector3 vector, string text, int number, bool withAuthority)
     {
-        if (racer != null)
+        NetworkInstanceId ranBy = NetworkInstanceId.Invalid;
+        if (withAuthority)
+        {
+            if (racer != null)
+            {
+                racer.InterpretRPC(state, value, vector, text, number);
+            }
+            WK_NetworkPlayer local = primaryLocalPlayer;
+            ranBy = local != null ? local.netId : ranBy;
+        }
+        if (isServer)
+        {
+            Rpc_ChangeState(state, value, vector, text, number, ranBy);
+        }
+        else
+        {
+            Cmd_ChangeState(state, value, vector, text, number, ranBy);
+        }
+    }
+
+    [Command]
+    void Cmd_ChangeState(int state, float value, Vector3 vector, string text, int number, NetworkInstanceId ranBy)
+    {
+        Rpc_ChangeState(state, value, vector, text, number, ranBy);
+    }
+
+    [ClientRpc]
+    void Rpc_ChangeState(int state, float value, Vector3 vector, string text, int number, NetworkInstanceId ranBy)
+    {
+        WK_NetworkPlayer sender = GetPlayerByNetID(ranBy);
+        if (racer != null && (sender == null || !sender.isLocalPlayer))
         {
             racer.InterpretRPC(state, value, vector, text, number);
         }

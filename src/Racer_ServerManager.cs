@@ -59,7 +59,7 @@ public class Racer_ServerManager : WK_NetworkServerManager
             {
                 humans[i].ChangeVisualSetup(TakeFree(free));
             }
-            humans[i].CallRpc_SetupPlayer(first + i);
+            humans[i].SetupPlayer(first + i);
         }
         int position = 1;
         for (int i = 0; i < ais.Count; i++)
@@ -70,7 +70,7 @@ public class Racer_ServerManager : WK_NetworkServerManager
             }
             ais[i].ChangeVisualSetup(TakeFree(free));
             ais[i].AiRacerType = AiRubberbandingSetup.instance.getRacerType(RaceManager.instance.raceSetupVO.raceSpeed, i);
-            ais[i].CallRpc_SetupPlayer(position++);
+            ais[i].SetupPlayer(position++);
         }
     }
 

@@ -122,7 +122,7 @@ public class WK_NetworkHandler : MonoBehaviour, I_WK_NetworkHandler
         {
             if (player.isPlayerControlled && !player.isLocalPlayer)
             {
-                player.CallRpc_ConnectTo(game.networkAdress, game.networkPort);
+                player.Rpc_ConnectTo(game.networkAdress, game.networkPort);
             }
         }
     }

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -5,11 +6,16 @@ using UnityEngine.Networking;
 /// One per human or AI player, spawned by the server and kept across scene loads. Humans join
 /// through their device's connection (local players of this device have localPlayerID 0, 1, ...);
 /// AI players are spawned by the server with no connection.
-/// On the UNet stand-in the world is one process: a command's body (the server's part) and an
-/// RPC's body (each peer's part) run at once, so CallRpc_ methods do their work directly.
 /// </summary>
 public class WK_NetworkPlayer : NetworkBehaviour
 {
+    // The round steps each player reports done to the server, which waits for all players
+    // before the next one (WK_NetworkServerManager).
+    const int StepSetupPlayer = 0;
+    const int StepSceneLoaded = 1;
+    const int StepSetupGameround = 2;
+    const int StepCleanupGameround = 3;
+
     [SyncVar]
     public bool isPlayerControlled;
 
@@ -22,10 +28,7 @@ public class WK_NetworkPlayer : NetworkBehaviour
     bool isReady;
 
     bool registered;
-    bool finishedSetupPlayer;
-    bool finishedSceneloadGameround;
-    bool finishedSetupGameround;
-    bool finishedCleanupGameround;
+    readonly bool[] finishedSteps = new bool[4];
 
     public static int localPlayerCount
     {
@@ -85,30 +88,45 @@ public class WK_NetworkPlayer : NetworkBehaviour
         get { return isLocalPlayer || (isServer && !isPlayerControlled); }
     }
 
+    /// <summary>
+    /// Set on the player's own device (or the server); the server holds the value it waits on.
+    /// </summary>
     public bool IsReady
     {
         get { return isReady; }
-        set { isReady = value; }
+        set { Cmd_SetReady(value); }
+    }
+
+    public bool NetworkisPlayerControlled
+    {
+        get { return isPlayerControlled; }
+        set { SetSyncVar(value, ref isPlayerControlled, 1u); }
+    }
+
+    public bool NetworkisReady
+    {
+        get { return isReady; }
+        set { SetSyncVar(value, ref isReady, 2u); }
     }
 
     public bool FinishedSetupPlayer
     {
-        get { return finishedSetupPlayer; }
+        get { return finishedSteps[StepSetupPlayer]; }
     }
 
     public bool FinishedSceneloadGameround
     {
-        get { return finishedSceneloadGameround; }
+        get { return finishedSteps[StepSceneLoaded]; }
     }
 
     public bool FinishedSetupGameround
     {
-        get { return finishedSetupGameround; }
+        get { return finishedSteps[StepSetupGameround]; }
     }
 
     public bool FinishedCleanupGameround
     {
-        get { return finishedCleanupGameround; }
+        get { return finishedSteps[StepCleanupGameround]; }
     }
 
     void Awake()
@@ -130,10 +148,11 @@ public class WK_NetworkPlayer : NetworkBehaviour
     /// Sent by the server once the player is spawned. AI players are always ready; the player
     /// enters the register (and onPlayerCreated is raised) on the first call.
     /// </summary>
-    public void CallRpc_Init(bool playerControlled)
+    [ClientRpc]
+    void Rpc_Init(bool playerControlled)
     {
-        isPlayerControlled = playerControlled;
-        isReady = !playerControlled;
+        NetworkisPlayerControlled = playerControlled;
+        NetworkisReady = !playerControlled;
         OnInit();
         if (!registered)
         {
@@ -147,10 +166,17 @@ public class WK_NetworkPlayer : NetworkBehaviour
     {
     }
 
+    [Command]
+    void Cmd_SetReady(bool ready)
+    {
+        NetworkisReady = ready;
+    }
+
     /// <summary>
     /// Sends this player's device on to another game; only that device acts on it.
     /// </summary>
-    public void CallRpc_ConnectTo(string address, int port)
+    [ClientRpc]
+    public void Rpc_ConnectTo(string address, int port)
     {
         if (isLocalPlayer)
         {
@@ -162,22 +188,41 @@ public class WK_NetworkPlayer : NetworkBehaviour
     }
 
     // The round steps. Each runs on every peer; the peer with authority over the player reports
-    // the step done to the server, which waits for all players before the next one.
+    // the step done to the server.
 
     /// <summary>
-    /// The player was set up for a new round: the flags of the round's later steps start over.
+    /// On the server before a round is set up: no player is through a step of it yet.
+    /// </summary>
+    protected void StartRoundSteps()
+    {
+        Array.Clear(finishedSteps, 0, finishedSteps.Length);
+    }
+
+    void ReportStep(int step)
+    {
+        if (hasAuthority)
+        {
+            Cmd_FinishedStep(step);
+        }
+    }
+
+    [Command]
+    void Cmd_FinishedStep(int step)
+    {
+        finishedSteps[step] = true;
+    }
+
+    /// <summary>
+    /// The player was set up for a new round.
     /// </summary>
     protected void ReportPlayerSetup()
     {
-        finishedSceneloadGameround = false;
-        finishedSetupGameround = false;
-        finishedCleanupGameround = false;
-        finishedSetupPlayer = hasAuthority;
+        ReportStep(StepSetupPlayer);
     }
 
     public void OnSceneLoaded()
     {
-        finishedSceneloadGameround |= hasAuthority;
+        ReportStep(StepSceneLoaded);
     }
 
     public void OnStartSetupGameround()
@@ -191,13 +236,13 @@ public class WK_NetworkPlayer : NetworkBehaviour
     /// </summary>
     protected void ReportSetupGameround()
     {
-        finishedSetupGameround |= hasAuthority;
+        ReportStep(StepSetupGameround);
     }
 
     public void OnGameroundCleanup()
     {
         CleanupGameround();
-        finishedCleanupGameround |= hasAuthority;
+        ReportStep(StepCleanupGameround);
     }
 
     protected virtual void SetupGameround()
@@ -211,4 +256,41 @@ public class WK_NetworkPlayer : NetworkBehaviour
     protected virtual void CleanupGameround()
     {
     }
+
+    #region unet
+    protected static void InvokeRpcRpc_Init(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC Rpc_Init called on server.");
+            return;
+        }
+        ((WK_NetworkPlayer)obj).Rpc_Init(reader.ReadBoolean());
+    }
+
+    public void CallRpc_Init(bool playerControlled)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function Rpc_Init called on client.");
+            return;
+        }
+        NetworkWriter writer = new NetworkWriter();
+        writer.Write((short)0);
+        writer.Write((short)2);
+        writer.WritePackedUInt32((uint)kRpcRpc_Init);
+        writer.Write(GetComponent<NetworkIdentity>().netId);
+        writer.Write(playerControlled);
+        SendRPCInternal(writer, 0, "Rpc_Init");
+    }
+
+    static int kRpcRpc_Init = -6168183;
+
+    static WK_NetworkPlayer()
+    {
+        kRpcRpc_Init = -6168183;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(WK_NetworkPlayer), kRpcRpc_Init, InvokeRpcRpc_Init);
+        NetworkCRC.RegisterBehaviour("WK_NetworkPlayer", 0);
+    }
+    #endregion
 }

@@ -3,10 +3,11 @@ using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Spawned by the server for each round (a new one replaces the last). Each call is an RPC: it
-/// raises the matching WK_NetworkManager callbacks on every client and runs the step for every
-/// player, whose owners report back to the server (see WK_NetworkPlayer). The steps that need the
-/// race setup carry the server's, so clients race the same track.
+/// Spawned by the server for each round (a new one replaces the last). The server calls each step
+/// here and it goes on as an RPC: it raises the matching WK_NetworkManager callbacks on every
+/// client and runs the step for every player, whose owners report back to the server (see
+/// WK_NetworkPlayer). The steps that need the race setup carry the server's, so clients race the
+/// same track.
 /// </summary>
 public class WK_NetworkServerCallbacks : NetworkBehaviour
 {
@@ -37,7 +38,8 @@ public class WK_NetworkServerCallbacks : NetworkBehaviour
         current = this;
     }
 
-    public void CallRpc_OnTargetSceneChange(string scene)
+    [ClientRpc]
+    void Rpc_OnTargetSceneChange(string scene)
     {
         WK_NetworkManager.Instance.OnClientChangeTargetScene(scene);
     }
@@ -108,12 +110,24 @@ public class WK_NetworkServerCallbacks : NetworkBehaviour
 
     public void OnClientEveryoneFinishedSetupGameround()
     {
+        Rpc_EveryoneFinishedSetupGameround();
+    }
+
+    [ClientRpc]
+    void Rpc_EveryoneFinishedSetupGameround()
+    {
         WK_NetworkManager.Instance.OnClientEveryoneFinishedSetupGameround();
     }
 
     public void OnGameroundCleanup()
     {
         WK_NetworkManager.Instance.OnServerStartCleanupGameround();
+        Rpc_GameroundCleanup();
+    }
+
+    [ClientRpc]
+    void Rpc_GameroundCleanup()
+    {
         WK_NetworkManager.Instance.OnClientGameroundCleanup();
         foreach (WK_NetworkPlayer player in WK_NetworkInfo.AllPlayers)
         {
@@ -125,6 +139,12 @@ public class WK_NetworkServerCallbacks : NetworkBehaviour
     /// Every client goes back to the menu.
     /// </summary>
     public void GoBackToLobby()
+    {
+        Rpc_GoBackToLobby();
+    }
+
+    [ClientRpc]
+    void Rpc_GoBackToLobby()
     {
         WK_NetworkInfo.currentState = WK_NetworkInfo.NetworkStates.inGameroom;
         MainMenuManager.Load(true);
@@ -142,4 +162,41 @@ public class WK_NetworkServerCallbacks : NetworkBehaviour
         }
         return vo;
     }
+
+    #region unet
+    protected static void InvokeRpcRpc_OnTargetSceneChange(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC Rpc_OnTargetSceneChange called on server.");
+            return;
+        }
+        ((WK_NetworkServerCallbacks)obj).Rpc_OnTargetSceneChange(reader.ReadString());
+    }
+
+    public void CallRpc_OnTargetSceneChange(string scene)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function Rpc_OnTargetSceneChange called on client.");
+            return;
+        }
+        NetworkWriter writer = new NetworkWriter();
+        writer.Write((short)0);
+        writer.Write((short)2);
+        writer.WritePackedUInt32((uint)kRpcRpc_OnTargetSceneChange);
+        writer.Write(GetComponent<NetworkIdentity>().netId);
+        writer.Write(scene);
+        SendRPCInternal(writer, 0, "Rpc_OnTargetSceneChange");
+    }
+
+    static int kRpcRpc_OnTargetSceneChange = -1905113783;
+
+    static WK_NetworkServerCallbacks()
+    {
+        kRpcRpc_OnTargetSceneChange = -1905113783;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(WK_NetworkServerCallbacks), kRpcRpc_OnTargetSceneChange, InvokeRpcRpc_OnTargetSceneChange);
+        NetworkCRC.RegisterBehaviour("WK_NetworkServerCallbacks", 0);
+    }
+    #endregion
 }

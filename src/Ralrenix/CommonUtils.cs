@@ -23,11 +23,20 @@ namespace Ralrenix
         }
 
         /// <summary>
-        /// The stand-in's platforms include no TV, so this is always false.
+        /// An Android device whose UI mode is television (Configuration.UI_MODE_TYPE_TELEVISION).
         /// </summary>
         public static bool isAndroidTv()
         {
-            return false;
+            if (!isAndroid())
+            {
+                return false;
+            }
+            using (AndroidJavaClass player = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (AndroidJavaObject activity = player.GetStatic<AndroidJavaObject>("currentActivity"))
+            using (AndroidJavaObject uiMode = activity.Call<AndroidJavaObject>("getSystemService", "uimode"))
+            {
+                return uiMode.Call<int>("getCurrentModeType") == 4;
+            }
         }
 
         public static SystemLanguage getLanguage()

@@ -528,6 +528,7 @@ public class NetworkStoreTests : EngineTest
         device.StartBroadcasting(startTime);
         device.game.networkAdress = address;
         device.game.deviceStrength = strength;
+        device.Broadcast();
         return device;
     }
 

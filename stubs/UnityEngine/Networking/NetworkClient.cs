@@ -44,6 +44,13 @@ namespace UnityEngine.Networking
             get { return m_Connection != null && m_Connection.isConnected; }
         }
 
+        // Milliseconds there and back to the server.
+        public int GetRTT()
+        {
+            byte error;
+            return m_Connection != null ? NetworkTransport.GetCurrentRTT(m_Connection.hostId, m_Connection.connectionId, out error) : 0;
+        }
+
         NetworkManager Manager
         {
             get { return manager != null && s_Clients.Contains(this) ? manager : null; }
@@ -149,6 +156,12 @@ namespace UnityEngine.Networking
         public static List<PlayerController> localPlayers
         {
             get { return NetworkServer.localConnection != null ? NetworkServer.localConnection.playerControllers : new List<PlayerController>(); }
+        }
+
+        // Every client's world is the host's.
+        public static GameObject FindLocalObject(NetworkInstanceId netId)
+        {
+            return NetworkServer.FindLocalObject(netId);
         }
 
         public static bool Ready(NetworkConnection conn)

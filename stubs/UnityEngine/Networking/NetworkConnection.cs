@@ -6,6 +6,8 @@ namespace UnityEngine.Networking
 {
     public class NetworkConnection : IDisposable
     {
+        // The transport host the connection runs on; -1 for the host's own connection, which has none.
+        public int hostId = -1;
         public int connectionId = -1;
         public bool isReady;
         public string address;
@@ -30,6 +32,7 @@ namespace UnityEngine.Networking
             clientSide.peer = serverSide;
             serverSide.peer = clientSide;
             clientSide.connectionId = serverSide.connectionId;
+            clientSide.hostId = serverSide.hostId;
             clientSide.m_Connected = serverSide.m_Connected = true;
         }
 

@@ -50,6 +50,12 @@ namespace UnityEngine.Networking
             get { return s_Objects; }
         }
 
+        public static GameObject FindLocalObject(NetworkInstanceId netId)
+        {
+            NetworkIdentity identity;
+            return s_Objects.TryGetValue(netId, out identity) && identity != null ? identity.gameObject : null;
+        }
+
         internal static NetworkManager manager
         {
             get { return s_Manager != null ? s_Manager : null; }
@@ -80,6 +86,7 @@ namespace UnityEngine.Networking
         {
             NetworkConnection conn = new NetworkConnection();
             conn.connectionId = local ? 0 : s_NextConnectionId++;
+            conn.hostId = local ? -1 : 0;
             conn.address = local ? "localClient" : "127.0.0.1";
             NetworkConnection.Link(clientSide, conn);
             s_Connections.Add(conn);

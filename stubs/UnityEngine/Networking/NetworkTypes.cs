@@ -66,6 +66,13 @@ namespace UnityEngine.Networking
     // There is no transport: everything runs in this process.
     public static class NetworkTransport
     {
+        // A message is handed over in the call that sends it: the round trip takes no time.
+        public static int GetCurrentRTT(int hostId, int connectionId, out byte error)
+        {
+            error = (byte)NetworkError.Ok;
+            return 0;
+        }
+
         public static void Init()
         {
         }
