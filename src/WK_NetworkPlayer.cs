@@ -187,8 +187,8 @@ public class WK_NetworkPlayer : NetworkBehaviour
         }
     }
 
-    // The round steps. Each runs on every peer; the peer with authority over the player reports
-    // the step done to the server.
+    // The round steps. Each runs on every peer; the peer that drives the player (or holds
+    // authority over it) reports the step done to the server.
 
     /// <summary>
     /// On the server before a round is set up: no player is through a step of it yet.
@@ -200,7 +200,7 @@ public class WK_NetworkPlayer : NetworkBehaviour
 
     void ReportStep(int step)
     {
-        if (hasAuthority)
+        if (isOwner || hasAuthority)
         {
             Cmd_FinishedStep(step);
         }

@@ -23,16 +23,8 @@ namespace UnityEngine.Networking
         public bool isClient { get { return netIdentity.isClient; } }
         public bool isLocalPlayer { get { return netIdentity.isLocalPlayer; } }
         public bool hasAuthority { get { return netIdentity.hasAuthority; } }
-        public bool localPlayerAuthority { get { return netIdentity.localPlayerAuthority; } }
         public NetworkInstanceId netId { get { return netIdentity.netId; } }
         public short playerControllerId { get { return netIdentity.playerControllerId; } }
-        public NetworkConnection connectionToServer { get { return netIdentity.connectionToServer; } }
-        public NetworkConnection connectionToClient { get { return netIdentity.connectionToClient; } }
-
-        protected uint syncVarDirtyBits
-        {
-            get { return m_SyncVarDirtyBits; }
-        }
 
         public void SetDirtyBit(uint dirtyBit)
         {
@@ -62,18 +54,6 @@ namespace UnityEngine.Networking
         }
 
         public virtual void OnStartClient()
-        {
-        }
-
-        public virtual void OnStartLocalPlayer()
-        {
-        }
-
-        public virtual void OnStartAuthority()
-        {
-        }
-
-        public virtual void OnNetworkDestroy()
         {
         }
 

@@ -147,17 +147,6 @@ namespace UnityEngine.Networking
             get { return s_ReadyConnection != null && s_ReadyConnection.isReady; }
         }
 
-        public static NetworkConnection readyConnection
-        {
-            get { return s_ReadyConnection; }
-        }
-
-        // The host's own players.
-        public static List<PlayerController> localPlayers
-        {
-            get { return NetworkServer.localConnection != null ? NetworkServer.localConnection.playerControllers : new List<PlayerController>(); }
-        }
-
         // Every client's world is the host's.
         public static GameObject FindLocalObject(NetworkInstanceId netId)
         {

@@ -3,9 +3,6 @@ namespace UnityEngine.Networking
 {
     public sealed class NetworkIdentity : MonoBehaviour
     {
-        public bool serverOnly;
-        public bool localPlayerAuthority;
-
         // Runtime state: private and unserialized, so a clone starts unspawned.
         NetworkInstanceId m_NetId;
         bool m_IsServer;
@@ -50,16 +47,6 @@ namespace UnityEngine.Networking
         public NetworkConnection connectionToClient
         {
             get { return m_ConnectionToClient; }
-        }
-
-        public NetworkConnection connectionToServer
-        {
-            get { return m_IsClient && NetworkServer.localConnection != null ? NetworkServer.localConnection.peer : null; }
-        }
-
-        public NetworkConnection clientAuthorityOwner
-        {
-            get { return m_ClientAuthorityOwner; }
         }
 
         public bool AssignClientAuthority(NetworkConnection conn)
@@ -118,7 +105,7 @@ namespace UnityEngine.Networking
 
         internal void StartClient()
         {
-            if (m_IsClient || serverOnly)
+            if (m_IsClient)
             {
                 return;
             }
@@ -127,25 +114,10 @@ namespace UnityEngine.Networking
             {
                 b.OnStartClient();
             }
-            foreach (NetworkBehaviour b in GetComponents<NetworkBehaviour>())
-            {
-                if (hasAuthority)
-                {
-                    b.OnStartAuthority();
-                }
-                if (m_IsLocalPlayer)
-                {
-                    b.OnStartLocalPlayer();
-                }
-            }
         }
 
         internal void Unspawn()
         {
-            foreach (NetworkBehaviour b in GetComponents<NetworkBehaviour>())
-            {
-                b.OnNetworkDestroy();
-            }
             NetworkServer.objects.Remove(m_NetId);
             m_IsServer = false;
             m_IsClient = false;

@@ -6,10 +6,8 @@ namespace UnityEngine.Networking
         public string networkAddress = "localhost";
         public int networkPort = 7777;
         public GameObject playerPrefab;
-        public bool autoCreatePlayer = true;
 
         public NetworkClient client { get; private set; }
-        public bool isNetworkActive { get; private set; }
 
         public bool StartServer()
         {
@@ -17,7 +15,6 @@ namespace UnityEngine.Networking
             {
                 return false;
             }
-            isNetworkActive = true;
             OnStartServer();
             return true;
         }
@@ -41,7 +38,6 @@ namespace UnityEngine.Networking
         {
             client = new NetworkClient();
             client.manager = this;
-            isNetworkActive = true;
             OnStartClient(client);
             client.Connect(networkAddress, networkPort);
             return client;
@@ -60,20 +56,16 @@ namespace UnityEngine.Networking
             {
                 return;
             }
-            OnStopServer();
             NetworkServer.Shutdown();
-            isNetworkActive = false;
         }
 
         public void StopClient()
         {
-            OnStopClient();
             if (client != null)
             {
                 client.Shutdown();
                 client = null;
             }
-            isNetworkActive = false;
         }
 
         public virtual void OnStartHost()
@@ -88,15 +80,7 @@ namespace UnityEngine.Networking
         {
         }
 
-        public virtual void OnStopServer()
-        {
-        }
-
         public virtual void OnStartClient(NetworkClient client)
-        {
-        }
-
-        public virtual void OnStopClient()
         {
         }
 
@@ -132,10 +116,7 @@ namespace UnityEngine.Networking
         public virtual void OnClientConnect(NetworkConnection conn)
         {
             ClientScene.Ready(conn);
-            if (autoCreatePlayer)
-            {
-                ClientScene.AddPlayer(conn, 0);
-            }
+            ClientScene.AddPlayer(conn, 0);
         }
 
         public virtual void OnClientDisconnect(NetworkConnection conn)

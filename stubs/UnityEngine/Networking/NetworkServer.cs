@@ -34,11 +34,6 @@ namespace UnityEngine.Networking
         // The server-side end of the host's own client.
         public static NetworkConnection localConnection { get; private set; }
 
-        public static bool localClientActive
-        {
-            get { return localConnection != null && localConnection.isConnected; }
-        }
-
         // The live connections, as a snapshot: disconnecting while iterating is safe.
         public static ReadOnlyCollection<NetworkConnection> connections
         {

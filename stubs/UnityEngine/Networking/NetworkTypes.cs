@@ -21,11 +21,6 @@ namespace UnityEngine.Networking
             get { return m_Value; }
         }
 
-        public bool IsEmpty()
-        {
-            return m_Value == 0;
-        }
-
         public bool Equals(NetworkInstanceId other)
         {
             return m_Value == other.m_Value;
@@ -93,13 +88,11 @@ namespace UnityEngine.Networking
     public class PlayerController
     {
         public short playerControllerId = -1;
-        public NetworkIdentity unetView;
         public GameObject gameObject;
 
         public PlayerController(GameObject go, short playerControllerId)
         {
             gameObject = go;
-            unetView = go.GetComponent<NetworkIdentity>();
             this.playerControllerId = playerControllerId;
         }
 

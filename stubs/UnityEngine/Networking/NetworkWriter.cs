@@ -20,7 +20,6 @@ namespace UnityEngine.Networking
         }
 
         public void Write(short value) { m_Writer.Write(value); }
-        public void Write(int value) { m_Writer.Write(value); }
         public void Write(float value) { m_Writer.Write(value); }
         public void Write(bool value) { m_Writer.Write(value); }
         public void Write(string value) { m_Writer.Write(value ?? ""); }
@@ -57,7 +56,6 @@ namespace UnityEngine.Networking
         }
 
         public short ReadInt16() { return m_Reader.ReadInt16(); }
-        public int ReadInt32() { return m_Reader.ReadInt32(); }
         public float ReadSingle() { return m_Reader.ReadSingle(); }
         public bool ReadBoolean() { return m_Reader.ReadBoolean(); }
         public string ReadString() { return m_Reader.ReadString(); }
