@@ -537,6 +537,7 @@ public class NetworkStoreTests : EngineTest
         device.StartBroadcasting(startTime);
         device.game.networkAdress = address;
         device.game.deviceStrength = strength;
+        device.Broadcast();
         return device;
     }
 

@@ -34,11 +34,6 @@ namespace UnityEngine.Networking
         // The server-side end of the host's own client.
         public static NetworkConnection localConnection { get; private set; }
 
-        public static bool localClientActive
-        {
-            get { return localConnection != null && localConnection.isConnected; }
-        }
-
         // The live connections, as a snapshot: disconnecting while iterating is safe.
         public static ReadOnlyCollection<NetworkConnection> connections
         {
@@ -48,6 +43,12 @@ namespace UnityEngine.Networking
         public static Dictionary<NetworkInstanceId, NetworkIdentity> objects
         {
             get { return s_Objects; }
+        }
+
+        public static GameObject FindLocalObject(NetworkInstanceId netId)
+        {
+            NetworkIdentity identity;
+            return s_Objects.TryGetValue(netId, out identity) && identity != null ? identity.gameObject : null;
         }
 
         internal static NetworkManager manager
@@ -80,6 +81,7 @@ namespace UnityEngine.Networking
         {
             NetworkConnection conn = new NetworkConnection();
             conn.connectionId = local ? 0 : s_NextConnectionId++;
+            conn.hostId = local ? -1 : 0;
             conn.address = local ? "localClient" : "127.0.0.1";
             NetworkConnection.Link(clientSide, conn);
             s_Connections.Add(conn);

@@ -21,11 +21,6 @@ namespace UnityEngine.Networking
             get { return m_Value; }
         }
 
-        public bool IsEmpty()
-        {
-            return m_Value == 0;
-        }
-
         public bool Equals(NetworkInstanceId other)
         {
             return m_Value == other.m_Value;
@@ -66,6 +61,13 @@ namespace UnityEngine.Networking
     // There is no transport: everything runs in this process.
     public static class NetworkTransport
     {
+        // A message is handed over in the call that sends it: the round trip takes no time.
+        public static int GetCurrentRTT(int hostId, int connectionId, out byte error)
+        {
+            error = (byte)NetworkError.Ok;
+            return 0;
+        }
+
         public static void Init()
         {
         }
@@ -86,13 +88,11 @@ namespace UnityEngine.Networking
     public class PlayerController
     {
         public short playerControllerId = -1;
-        public NetworkIdentity unetView;
         public GameObject gameObject;
 
         public PlayerController(GameObject go, short playerControllerId)
         {
             gameObject = go;
-            unetView = go.GetComponent<NetworkIdentity>();
             this.playerControllerId = playerControllerId;
         }
 
