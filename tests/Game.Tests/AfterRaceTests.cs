@@ -52,15 +52,10 @@ public class AfterRaceTests : EngineTest
 
     static Profile.PlayerProfile Saved(Profile.PlayerProfile p) => SaveManager.GetInstance().Load<Profile.PlayerProfile>(p.PlayerID.ToString());
 
-    /// <summary>The menu scene's race manager (its helper prefabs as blanks) and the track's manager.</summary>
+    /// <summary>The menu scene's race manager and the track's manager.</summary>
     static RaceManager Race(RaceSetupVO.GameMode mode, int track = 0)
     {
-        RaceManager rm = Spawn<RaceManager>();
-        GameObject blank = Root("blank", null);
-        foreach (string f in new[] { "racerAnimationHandler_RacerPrefab", "racerAnimationHandler_KartPrefab", "aiRubberbandingPrefab", "racerFactoryPrefab", "networkPrefab", "inputSystemPrefab" })
-        {
-            Set(rm, f, blank);
-        }
+        RaceManager rm = RaceScene.BuildMenu();
         rm.raceSetupVO = new RaceSetupVO { gameMode = mode, raceSpeed = RaceSpeed.ccm100, cupID = track / 4, raceTrackID = track, currentCupTrackID = track % 4, spawnAI = false };
         Spawn<TrackManager>();
         return rm;
@@ -241,11 +236,11 @@ public class AfterRaceTests : EngineTest
     [Fact]
     public void Time_trial_table_ranks_best_times_of_all_profiles_and_saves_the_new_time()
     {
+        Race(RaceSetupVO.GameMode.TimeTrial, track: 1);
         Track(Profile.CreateAccount("Bea"), 1).SetNewTime(70f);
         Profile.Save();
         Profile.PlayerProfile ann = Profile.CreateAccount("Ann");
         Track(ann, 1).SetNewTime(90f);
-        Race(RaceSetupVO.GameMode.TimeTrial, track: 1);
         Finish(Join("Ann", human: true), 75.5f);
 
         GameObject root = Root("TimeTrial", null);

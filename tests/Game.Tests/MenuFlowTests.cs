@@ -2,7 +2,6 @@ using System.Reflection;
 using InControl;
 using StandIn;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -12,13 +11,10 @@ public class MenuFlowTests : EngineTest
 {
     MainMenuManager menu;
     Transform canvas;
-    GameObject prefabs;   // inactive holder: its children serve as prefabs, as scene assets would
 
     public MenuFlowTests()
     {
         canvas = new GameObject("MainMenu_Canvas").AddComponent<Canvas>().transform;
-        prefabs = new GameObject("Prefabs");
-        prefabs.SetActive(false);
     }
 
     GameObject Panel(string name, Transform parent = null, bool active = false)
@@ -35,25 +31,10 @@ public class MenuFlowTests : EngineTest
         return Panel("Label", parent, true).AddComponent<Text>();
     }
 
-    /// <summary>What every menu scene holds: the event system and the race manager kept across scenes.</summary>
-    void Basics()
-    {
-        GameObject es = new GameObject("EventSystem");
-        es.AddComponent<EventSystem>();
-        es.AddComponent<WK_InControlInputModule>();
-        es.AddComponent<EventSystemController>();
-        RaceManager race = new GameObject("RaceManager").AddComponent<RaceManager>();
-        foreach (string f in new[] { "racerAnimationHandler_RacerPrefab", "racerAnimationHandler_KartPrefab", "aiRubberbandingPrefab", "racerFactoryPrefab", "inputSystemPrefab" })
-        {
-            Set(race, f, Panel(f, prefabs.transform, true));
-        }
-        race.networkPrefab = Resources.Load<GameObject>("Prefabs/NetworkHandler");
-    }
-
     /// <summary>The main menu scene: the menu manager and its panels.</summary>
     void BuildMenu()
     {
-        Basics();
+        RaceScene.BuildMenu();
         GameObject back = Panel("Back", null, true);
         back.AddComponent<Button>();
         menu = new GameObject("MainMenuManager").AddComponent<MainMenuManager>();
@@ -168,7 +149,6 @@ public class MenuFlowTests : EngineTest
 
     Menu_Options BuildOptions()
     {
-        new GameObject("InputSystem").AddComponent<GamepadPlayerMapper>();
         GameObject panel = MenuPanel("settings_main");
         Menu_Options options = panel.AddComponent<Menu_Options>();
         foreach (string f in new[] { "siriIconTilt", "siriIconTouch", "tabletIconTilt", "tabletIconTouch", "noGamepadIndicator", "firstSelectionObject", "tiltToggleObj", "touchToggleObj" })
@@ -194,7 +174,7 @@ public class MenuFlowTests : EngineTest
         Set(info, "touchControlls", touchPanel);
         Set(options, "infoManager", info);
         // The controller icon prefab: one child per kind of controller.
-        GameObject icon = Panel("ControllerIcon", prefabs.transform, true);
+        GameObject icon = RaceScene.Prefab("ControllerIcon", typeof(RectTransform));
         Menu_Options_IconSwitcher switcher = icon.AddComponent<Menu_Options_IconSwitcher>();
         foreach (string f in new[] { "gamepad", "remote", "siriRemote" })
         {
@@ -407,7 +387,7 @@ public class MenuFlowTests : EngineTest
 
     WK_AlertViewManager BuildAlerts()
     {
-        Basics();
+        RaceScene.BuildMenu();
         GameObject go = Panel("Alerts");
         WK_AlertViewManager alerts = go.AddComponent<WK_AlertViewManager>();
         WK_AlertView view = Panel("AlertView", go.transform).AddComponent<WK_AlertView>();

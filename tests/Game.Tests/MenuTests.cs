@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using InControl;
-using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>Title screen, main menu navigation, profiles and the driver choice (jobs 2-6).</summary>
@@ -41,41 +40,7 @@ public class MenuTests : EngineTest
         return go;
     }
 
-    /// <summary>What the boot scene leaves alive: RaceManager with its prefabs (a kart, a driver per type).</summary>
-    static RaceManager KeptObjects()
-    {
-        Transform prefabs = Inactive("Prefabs").transform;
-        GameObject kart = Go("Kart", prefabs);
-        GameObject seat = Go("Seat", kart.transform);
-        var sources = new[] { "Engine", "Overlay", "Special", "Brake" }.Select(n => Go(n, kart.transform, typeof(AudioSource)).GetComponent<AudioSource>()).ToArray();
-        var sound = kart.AddComponent<RacerSoundManager>();
-        Set(sound, "engineBase", sources[0]); Set(sound, "engineOverlay", sources[1]);
-        Set(sound, "specialBase", sources[2]); Set(sound, "brakeOverlay", sources[3]);
-        Set(sound, "baseMotorLoop", new[] { new AudioClip() });
-        Set(sound, "brakeLoops", new[] { new AudioClip() });
-        GameObject wheel = Go("Wheel", kart.transform);
-        Go("Mesh", wheel.transform);
-        Go("GroundAnchor", wheel.transform);
-        var kartAnim = kart.AddComponent<RacerAnimationManager_Kart>();
-        kartAnim.seatCenter = seat;
-        kartAnim.wheelTransforms = new[] { wheel.transform };
-
-        var factory = Go("RacerFactory", prefabs, typeof(RacerFactory)).GetComponent<RacerFactory>();
-        factory.kartPrefab = kart;
-        factory.drivers = Enum.GetValues(typeof(RacerTypes)).Cast<RacerTypes>().Select(t => new RacerFactory.DriverVisuals
-        { type = t, prefab = Go("Driver_" + t, prefabs, typeof(RacerAnimationManager_Character)) }).ToArray();
-
-        var rm = Go("RaceManager", null, typeof(RaceManager)).GetComponent<RaceManager>();
-        rm.racerFactoryPrefab = factory.gameObject;
-        rm.racerAnimationHandler_RacerPrefab = Go("CharHandler", prefabs, typeof(RacerAnimationHandler_Character));
-        rm.racerAnimationHandler_KartPrefab = Go("KartHandler", prefabs, typeof(RacerAnimationHandler_Kart));
-        rm.aiRubberbandingPrefab = Go("Rubberbanding", prefabs, typeof(AiRubberbandingSetup));
-        rm.networkPrefab = Resources.Load<GameObject>("Prefabs/NetworkHandler");
-        rm.inputSystemPrefab = Go("InputSystem", prefabs, typeof(GamepadPlayerMapper));
-        return rm;
-    }
-
-    /// <summary>The main menu scene: event system, alert host, loading screen, back button and the state screens (inactive).</summary>
+    /// <summary>The main menu scene: alert host, loading screen, back button and the state screens (inactive).</summary>
     sealed class MenuScene
     {
         public MainMenuManager menu;
@@ -88,10 +53,9 @@ public class MenuTests : EngineTest
 
     static MenuScene BuildMenu(Action<MenuScene> addToScreens = null)
     {
-        KeptObjects();
+        RaceScene.BuildMenu();
         var m = new MenuScene();
         GameObject root = Inactive("MainMenu");
-        Go("EventSystem", root.transform, typeof(EventSystem), typeof(WK_InControlInputModule), typeof(EventSystemController));
         Transform canvas = Go("MainMenu_Canvas", root.transform, typeof(Canvas)).transform;
 
         var alerts = Go("Alerts", canvas, typeof(WK_AlertViewManager)).GetComponent<WK_AlertViewManager>();
@@ -151,7 +115,7 @@ public class MenuTests : EngineTest
     [Fact]
     public void Title_screen_seats_random_racers_and_the_start_button_loads_the_main_menu()
     {
-        KeptObjects();
+        RaceScene.BuildMenu();
         GameObject root = Inactive("Startscreen");
         Go("Foreground_Canvas", root.transform, typeof(Canvas));
         Transform bg = Go("Background_Canvas", root.transform, typeof(Canvas)).transform;

@@ -68,25 +68,7 @@ public class NetworkStoreTests : EngineTest
     void BuildMenu(Action<MainMenuManager> fill = null)
     {
         Profile.CreateAccount("ANNA");
-        GameObject es = new GameObject("EventSystem");
-        es.AddComponent<EventSystem>();
-        es.AddComponent<WK_InControlInputModule>();
-        es.AddComponent<EventSystemController>();
-        // Prefabs sit under an inactive holder, so they never wake but their copies do.
-        Transform prefabs = new GameObject("Prefabs").transform;
-        prefabs.gameObject.SetActive(false);
-        GameObject prefab = new GameObject("EmptyPrefab");
-        prefab.transform.SetParent(prefabs, false);
-        RaceManager race = new GameObject("RaceManager").AddComponent<RaceManager>();
-        race.racerAnimationHandler_RacerPrefab = race.racerAnimationHandler_KartPrefab = race.racerFactoryPrefab = prefab;
-        race.aiRubberbandingPrefab = new GameObject("AiRubberbanding");
-        race.aiRubberbandingPrefab.transform.SetParent(prefabs, false);
-        race.aiRubberbandingPrefab.AddComponent<AiRubberbandingSetup>();
-        race.networkPrefab = Resources.Load<GameObject>("Prefabs/NetworkHandler");
-        GameObject input = new GameObject("InputSystem");
-        input.transform.SetParent(prefabs, false);
-        input.AddComponent<GamepadPlayerMapper>();
-        race.inputSystemPrefab = input;
+        RaceScene.BuildMenu();
 
         canvas = new GameObject("MainMenu_Canvas").AddComponent<Canvas>().transform;
         GameObject back = Panel("Back", null, true);
