@@ -464,7 +464,7 @@ public class NetworkStoreTests : EngineTest
     // ---- 32: LAN play ----
 
     [Fact]
-    public void Lan_play_hosts_when_no_game_is_heard_and_a_joined_device_starts_the_round_once_all_are_ready()
+    public void Lan_play_hosts_when_no_game_is_heard_and_two_joined_devices_race_once_all_are_ready()
     {
         BuildMenu(BuildCharacterEditor);
         Profile.LoadedProfile.showedMultiplayerInfo = true;
@@ -483,21 +483,24 @@ public class NetworkStoreTests : EngineTest
         // Alone the host cannot be ready.
         Assert.False(menu.Click_Ready());
 
-        // Another device hears the game and joins it.
-        WK_NetworkInfo.Game heard = null;
-        new GameObject("OtherDevice").AddComponent<WK_NetworkLANDiscovery>().StartReceiving(games => heard = games[0]);
-        Assert.True(Engine.RunUntil(() => heard != null, 60));
-        Assert.Equal(WK_NetworkInfo.lanServerPort, heard.networkPort);
-        NetworkManager other = new GameObject("OtherDeviceNetwork").AddComponent<NetworkManager>();
-        other.networkAddress = heard.networkAdress;
-        other.networkPort = heard.networkPort;
-        other.StartClient();
-        Assert.True(Engine.RunUntil(() => WK_NetworkInfo.AllPlayers.Length == 2, 10));
-        Assert.Equal(2, WK_NetworkInfo.connectedPlayerCount);
-        WK_NetworkPlayer guest = WK_NetworkInfo.AllPlayers.Single(p => !p.isLocalPlayer);
-        Assert.True(guest.isPlayerControlled);
+        // Two other devices hear the game and join it.
+        for (int device = 1; device <= 2; device++)
+        {
+            WK_NetworkInfo.Game heard = null;
+            new GameObject("OtherDevice" + device).AddComponent<WK_NetworkLANDiscovery>().StartReceiving(games => heard = games[0]);
+            Assert.True(Engine.RunUntil(() => heard != null, 60));
+            Assert.Equal(WK_NetworkInfo.lanServerPort, heard.networkPort);
+            NetworkManager other = new GameObject("OtherDeviceNetwork" + device).AddComponent<NetworkManager>();
+            other.networkAddress = heard.networkAdress;
+            other.networkPort = heard.networkPort;
+            other.StartClient();
+            Assert.True(Engine.RunUntil(() => WK_NetworkInfo.AllPlayers.Length == device + 1, 10));
+        }
+        Assert.Equal(3, WK_NetworkInfo.connectedPlayerCount);
+        WK_NetworkPlayer[] guests = WK_NetworkInfo.AllPlayers.Where(p => !p.isLocalPlayer).ToArray();
+        Assert.All(guests, g => Assert.True(g.isPlayerControlled));
 
-        // The host is ready and picks the race; the round waits for the guest to be ready.
+        // The host is ready and picks the race; the round waits for both guests to be ready.
         Assert.True(menu.Click_Ready());
         Settle();
         Assert.Equal("modeSelect", State());
@@ -507,9 +510,14 @@ public class NetworkStoreTests : EngineTest
         Settle();
         menu.Click_SelectLevel(1);
         Engine.RunSeconds(1f);
+        guests[0].IsReady = true;
+        Engine.RunSeconds(1f);
         Assert.Equal(WK_NetworkInfo.NetworkStates.inGameroom, WK_NetworkInfo.currentState);
-        guest.IsReady = true;
+        guests[1].IsReady = true;
         Assert.True(Engine.RunUntil(() => WK_NetworkInfo.currentState == WK_NetworkInfo.NetworkStates.loadingGameround, 30));
+        // The round is loaded and set up on every player; the race counts down and starts.
+        Assert.True(Engine.RunUntil(() => RaceManager.instance != null && RaceManager.instance.RaceIsStarted, 3000));
+        Assert.Equal(3, RaceManager.instance.allRacers.Count(r => r.player.isPlayerControlled));
     }
 
     /// <summary>Another device on the LAN announcing its game.</summary>
