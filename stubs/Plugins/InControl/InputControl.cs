@@ -1,6 +1,4 @@
 // Stand-in for the InControl input library: one control of a device, and the left stick built from four of them.
-using UnityEngine;
-
 namespace InControl
 {
     /// <summary>
@@ -12,9 +10,7 @@ namespace InControl
         float raw, value, lastValue;
 
         public float Value { get { InputManager.Sync(); return value; } }
-        public bool IsPressed { get { InputManager.Sync(); return value != 0f; } }
         public bool WasPressed { get { InputManager.Sync(); return value != 0f && lastValue == 0f; } }
-        public bool WasReleased { get { InputManager.Sync(); return value == 0f && lastValue != 0f; } }
         public bool HasChanged { get { InputManager.Sync(); return value != lastValue; } }
 
         public void UpdateWithValue(float newValue)
@@ -50,9 +46,6 @@ namespace InControl
             this.up = up;
         }
 
-        public float X => right.Value - left.Value;
-        public float Y => up.Value - down.Value;
-        public Vector2 Value => new Vector2(X, Y);
         public bool HasChanged => left.HasChanged || right.HasChanged || down.HasChanged || up.HasChanged;
     }
 }

@@ -38,15 +38,6 @@ namespace InControl
             return control;
         }
 
-        public void ClearInputState()
-        {
-            foreach (InputControl control in controls.Values)
-            {
-                control.ClearInputState();
-            }
-            AnyButton.ClearInputState();
-        }
-
         /// <summary>Commits every control; returns true when a control went down this frame.</summary>
         internal bool Commit()
         {

@@ -66,15 +66,6 @@ namespace InControl
             }
         }
 
-        public static void AddDeviceManager<T>() where T : InputDeviceManager, new()
-        {
-            if (!deviceManagers.Exists(m => m is T))
-            {
-                deviceManagers.Add(new T());
-                EnsureUpdater();
-            }
-        }
-
         internal static void AttachPlayerActionSet(PlayerActionSet actionSet)
         {
             actionSets.Add(actionSet);

@@ -130,7 +130,7 @@ namespace InControl
         public float RawValue => Value;
     }
 
-    /// <summary>Down/Up make Y, Left/Right make X; the sub-actions are kept for menu navigation.</summary>
+    /// <summary>Its four sub-actions (left, right, down, up), kept for menu navigation.</summary>
     public class PlayerTwoAxisAction
     {
         internal readonly PlayerAction Left, Right, Down, Up;
@@ -142,9 +142,5 @@ namespace InControl
             Down = down;
             Up = up;
         }
-
-        public float X => Right.Value - Left.Value;
-        public float Y => Up.Value - Down.Value;
-        public Vector2 Value => new Vector2(X, Y);
     }
 }

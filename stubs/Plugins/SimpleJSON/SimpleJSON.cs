@@ -43,11 +43,6 @@ namespace SimpleJSON
             return new JSONData(s, true);
         }
 
-        public static implicit operator string(JSONNode d)
-        {
-            return (object)d == null ? null : d.Value;
-        }
-
         internal static JSONNode From(JsonElement e)
         {
             switch (e.ValueKind)

@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine: Component and Behaviour (owner object, component queries, enabled state).
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -47,11 +45,6 @@ namespace UnityEngine
             return m_GameObject.CompareTag(tag);
         }
 
-        public Component GetComponent(Type type)
-        {
-            return m_GameObject.GetComponent(type);
-        }
-
         public T GetComponent<T>()
         {
             return m_GameObject.GetComponent<T>();
@@ -62,19 +55,9 @@ namespace UnityEngine
             return m_GameObject.GetComponents<T>();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            return m_GameObject.GetComponents(type);
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return m_GameObject.GetComponentInChildren<T>(includeInactive);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return m_GameObject.GetComponentInChildren(type);
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -87,24 +70,9 @@ namespace UnityEngine
             return m_GameObject.GetComponentInParent<T>();
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            return m_GameObject.GetComponentsInParent<T>(includeInactive);
-        }
-
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             m_GameObject.SendMessage(methodName, value, options);
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            m_GameObject.SendMessageUpwards(methodName, value, options);
-        }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            m_GameObject.BroadcastMessage(methodName, value, options);
         }
     }
 

@@ -58,8 +58,6 @@ namespace UnityEngine
         {
             get { return m_Done ? 1f : 0f; }
         }
-
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     /// <summary>Base of yielded objects that wait while keepWaiting is true (checked once a frame after Update).</summary>

@@ -139,11 +139,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            return Array.FindAll(GetComponents<Component>(), c => type.IsInstanceOfType(c));
-        }
-
         public T GetComponentInChildren<T>()
         {
             return GetComponentInChildren<T>(false);
@@ -153,11 +148,6 @@ namespace UnityEngine
         {
             T[] all = GetComponentsInChildren<T>(includeInactive);
             return all.Length > 0 ? all[0] : default(T);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return Array.Find(GetComponentsInChildren<Component>(false), c => type.IsInstanceOfType(c));
         }
 
         public T[] GetComponentsInChildren<T>()
@@ -188,19 +178,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> list = new List<T>();
-            for (Transform t = m_Transform; t != null; t = t.parent)
-            {
-                if (includeInactive || t.gameObject.activeInHierarchy)
-                {
-                    t.gameObject.Collect(list, true, true, false);
-                }
-            }
-            return list.ToArray();
-        }
-
         void Collect<T>(List<T> list, bool includeInactive, bool self, bool children)
         {
             if (!includeInactive && !activeInHierarchy)
@@ -226,49 +203,9 @@ namespace UnityEngine
             }
         }
 
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             Messages.SendTo(new[] { this }, methodName, value, options);
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            List<GameObject> targets = new List<GameObject>();
-            for (Transform t = m_Transform; t != null; t = t.parent)
-            {
-                targets.Add(t.gameObject);
-            }
-            Messages.SendTo(targets, methodName, value, options);
-        }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            List<GameObject> targets = new List<GameObject>();
-            foreach (Transform t in GetComponentsInChildren<Transform>(false))
-            {
-                targets.Add(t.gameObject);
-            }
-            Messages.SendTo(targets, methodName, value, options);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            BroadcastMessage(methodName, null, options);
         }
 
         public static GameObject Find(string name)
@@ -292,16 +229,6 @@ namespace UnityEngine
                 return null;
             }
             return World.objects.Find(go => go.name == name && go.activeInHierarchy);
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return World.objects.Find(go => go.m_Tag == tag && go.activeInHierarchy);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindWithTag(tag);
         }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)

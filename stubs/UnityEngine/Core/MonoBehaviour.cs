@@ -12,11 +12,6 @@ namespace UnityEngine
             return Coroutines.Start(this, routine, null);
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine(methodName, null);
-        }
-
         public Coroutine StartCoroutine(string methodName, object value)
         {
             MethodInfo m = value != null ? Messages.Find(GetType(), methodName, 1) : Messages.Find(GetType(), methodName, 0);
@@ -28,11 +23,6 @@ namespace UnityEngine
             }
             IEnumerator routine = m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null) as IEnumerator;
             return Coroutines.Start(this, routine, methodName);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Coroutines.Stop(this, co => co.m_Root == routine);
         }
 
         public void StopCoroutine(Coroutine routine)
@@ -53,31 +43,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time)
         {
             Invokes.Add(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Invokes.Add(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            Invokes.Cancel(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Invokes.Cancel(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return Invokes.list.Exists(i => i.owner == (object)this);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Invokes.list.Exists(i => i.owner == (object)this && i.method == methodName);
         }
     }
 

@@ -25,16 +25,6 @@ namespace UnityEngine.SceneManagement
         {
             get { return m_Name == null ? -1 : m_BuildIndex; }
         }
-
-        public bool isLoaded
-        {
-            get { return m_Name != null; }
-        }
-
-        public bool IsValid()
-        {
-            return m_Name != null;
-        }
     }
 
     public static class SceneManager
@@ -55,26 +45,11 @@ namespace UnityEngine.SceneManagement
             LoadSceneAsync(sceneName, mode);
         }
 
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            LoadSceneAsync(sceneBuildIndex, mode);
-        }
-
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
             AsyncOperation op = new AsyncOperation();
             s_Pending.Add((sceneName, mode, op));
             return op;
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            if (sceneBuildIndex < 0 || sceneBuildIndex >= s_Names.Count)
-            {
-                Console.Error.WriteLine("Scene with build index " + sceneBuildIndex + " couldn't be loaded.");
-                return null;
-            }
-            return LoadSceneAsync(s_Names[sceneBuildIndex], mode);
         }
 
         /// <summary>Runs at the end of the frame: the loads asked for during it.</summary>

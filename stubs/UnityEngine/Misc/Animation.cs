@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Animator, Animation and ParticleSystem (nothing moves; parameters and play state are kept).
+// Stand-in for the Unity engine: Animator, Animation and ParticleSystem (nothing moves; the animator's parameters and the animation's play state are kept).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,51 +11,32 @@ namespace UnityEngine
         // The state last asked for with Play.
         public string playedState { get; private set; }
 
-        T Get<T>(string name)
-        {
-            object value;
-            return parameters.TryGetValue(name, out value) && value is T ? (T)value : default(T);
-        }
-
         public void SetTrigger(string name) { parameters[name] = true; }
-        public void ResetTrigger(string name) { parameters[name] = false; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) { return Get<bool>(name); }
         public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) { return Get<int>(name); }
         public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) { return Get<float>(name); }
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { playedState = stateName; }
-    }
-
-    public class AnimationClip : Object
-    {
-        public float length;
     }
 
     public class Animation : Behaviour
     {
-        public AnimationClip clip;
         [SerializeField] bool playing;
 
         public bool isPlaying { get { return playing; } }
 
         public bool Play() { playing = true; return true; }
-        public void Stop() { playing = false; }
     }
 
     public class ParticleSystem : Component
     {
         [SerializeField] bool emissionEnabled = true;
-        [SerializeField] bool playing;
 
-        public bool isPlaying { get { return playing; } }
         public Color startColor = Color.white;
 
         public EmissionModule emission { get { return new EmissionModule(this); } }
 
-        public void Play() { playing = true; }
-        public void Stop() { playing = false; }
+        public void Play() { }
+        public void Stop() { }
 
         public struct EmissionModule
         {

@@ -16,7 +16,6 @@ namespace UnityEngine
         public float time;
         public float spatialBlend;
         public bool spatialize;
-        public bool playOnAwake = true;
         [SerializeField] bool playing;
 
         public bool isPlaying { get { return playing; } }

@@ -10,12 +10,8 @@ namespace UnityEngine
         public static void LogWarning(object message) { Write("Warning", message, Console.Out); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Write("Error", message, Console.Error); }
-        public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogException(Exception exception) { Write("Exception", exception, Console.Error); }
 
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 
         static void Write(string level, object message, System.IO.TextWriter writer)
         {

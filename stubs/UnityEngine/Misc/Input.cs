@@ -14,8 +14,6 @@ namespace UnityEngine
         public int fingerId { get; set; }
         public TouchPhase phase { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public int tapCount { get; set; }
     }
 
     public class Gyroscope
@@ -29,7 +27,6 @@ namespace UnityEngine
         // Key or mouse button -> frame it went down in; absent when up.
         internal static readonly Dictionary<KeyCode, int> keys = new Dictionary<KeyCode, int>();
         internal static readonly Dictionary<int, int> mouseButtons = new Dictionary<int, int>();
-        internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         internal static Touch[] touchList = new Touch[0];
 
         static Input()
@@ -49,7 +46,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return keys.ContainsKey(key); }
         public static bool GetKeyDown(KeyCode key) { int f; return keys.TryGetValue(key, out f) && IsThisFrame(f); }
         public static bool GetMouseButton(int button) { return mouseButtons.ContainsKey(button); }
-        public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
         public static string[] GetJoystickNames() { return new string[0]; }
 
         // A press set between frames N and N+1 (recorded as N) counts as down in frame N+1.

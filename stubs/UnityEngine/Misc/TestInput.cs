@@ -31,14 +31,12 @@ namespace StandIn
 
         public static void SetTouches(params Touch[] touches) { Input.touchList = touches ?? new Touch[0]; }
         public static void SetAcceleration(Vector3 acceleration) { Input.acceleration = acceleration; }
-        public static void SetAxis(string axisName, float value) { Input.axes[axisName] = value; }
         public static void SetMousePosition(Vector3 position) { Input.mousePosition = position; }
 
         public static void Clear()
         {
             Input.keys.Clear();
             Input.mouseButtons.Clear();
-            Input.axes.Clear();
             Input.touchList = new Touch[0];
             Input.mousePosition = Vector3.zero;
             Input.acceleration = Vector3.zero;

@@ -68,11 +68,6 @@ namespace UnityEngine.EventSystems
         // Enabled systems in the order they were enabled; the last one is current.
         private static readonly List<EventSystem> s_Systems = new List<EventSystem>();
 
-        [SerializeField]
-        private GameObject m_FirstSelected;
-        [SerializeField]
-        private bool m_sendNavigationEvents = true;
-
         private GameObject m_CurrentSelected;
         private bool m_SelectionGuard;
         private BaseInputModule m_CurrentInputModule;
@@ -95,20 +90,7 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public GameObject firstSelectedGameObject
-        {
-            get { return m_FirstSelected; }
-            set { m_FirstSelected = value; }
-        }
-
-        public bool sendNavigationEvents
-        {
-            get { return m_sendNavigationEvents; }
-            set { m_sendNavigationEvents = value; }
-        }
-
         public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
-        public BaseInputModule currentInputModule { get { return m_CurrentInputModule; } }
         public bool alreadySelecting { get { return m_SelectionGuard; } }
 
         public void UpdateModules()

@@ -7,8 +7,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     // Runtime listeners live in a non-serialized field, so a clone starts without them.
     [Serializable]
@@ -30,19 +28,6 @@ namespace UnityEngine.Events
             m_Listeners.Add(d);
         }
 
-        protected void Remove(Delegate d)
-        {
-            if (m_Listeners != null)
-            {
-                m_Listeners.Remove(d);
-            }
-        }
-
-        public void RemoveAllListeners()
-        {
-            m_Listeners = null;
-        }
-
         // A copy, so listeners may add or remove listeners while the event runs.
         protected Delegate[] Listeners()
         {
@@ -54,7 +39,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
 
         public void Invoke()
         {
@@ -69,7 +53,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 
         public void Invoke(T0 arg0)
         {

@@ -37,27 +37,7 @@ namespace UnityEngine.UI
         [SerializeField]
         private Navigation m_Navigation = Navigation.defaultNavigation;
         [SerializeField]
-        private Graphic m_TargetGraphic;
-        [SerializeField]
         private bool m_Interactable = true;
-
-        public Navigation navigation
-        {
-            get { return m_Navigation; }
-            set { m_Navigation = value; }
-        }
-
-        public Graphic targetGraphic
-        {
-            get { return m_TargetGraphic; }
-            set { m_TargetGraphic = value; }
-        }
-
-        public Image image
-        {
-            get { return m_TargetGraphic as Image; }
-            set { m_TargetGraphic = value; }
-        }
 
         public bool interactable
         {
@@ -93,15 +73,6 @@ namespace UnityEngine.UI
                 }
             }
             return true;
-        }
-
-        public virtual void Select()
-        {
-            if (EventSystem.current == null || EventSystem.current.alreadySelecting)
-            {
-                return;
-            }
-            EventSystem.current.SetSelectedGameObject(gameObject);
         }
 
         // The nearest active, interactable, navigable selectable in that world direction,
