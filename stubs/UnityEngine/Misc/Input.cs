@@ -24,9 +24,8 @@ namespace UnityEngine
 
     public static class Input
     {
-        // Key or mouse button -> frame it went down in; absent when up.
+        // Key -> frame it went down in; absent when up.
         internal static readonly Dictionary<KeyCode, int> keys = new Dictionary<KeyCode, int>();
-        internal static readonly Dictionary<int, int> mouseButtons = new Dictionary<int, int>();
         internal static Touch[] touchList = new Touch[0];
 
         static Input()
@@ -45,7 +44,8 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return keys.ContainsKey(key); }
         public static bool GetKeyDown(KeyCode key) { int f; return keys.TryGetValue(key, out f) && IsThisFrame(f); }
-        public static bool GetMouseButton(int button) { return mouseButtons.ContainsKey(button); }
+        // No mouse is attached.
+        public static bool GetMouseButton(int button) { return false; }
         public static string[] GetJoystickNames() { return new string[0]; }
 
         // A press set between frames N and N+1 (recorded as N) counts as down in frame N+1.

@@ -17,18 +17,6 @@ namespace StandIn
             }
         }
 
-        public static void SetMouseButton(int button, bool down)
-        {
-            if (!down)
-            {
-                Input.mouseButtons.Remove(button);
-            }
-            else if (!Input.mouseButtons.ContainsKey(button))
-            {
-                Input.mouseButtons[button] = Time.frameCount;
-            }
-        }
-
         public static void SetTouches(params Touch[] touches) { Input.touchList = touches ?? new Touch[0]; }
         public static void SetAcceleration(Vector3 acceleration) { Input.acceleration = acceleration; }
         public static void SetMousePosition(Vector3 position) { Input.mousePosition = position; }
@@ -36,7 +24,6 @@ namespace StandIn
         public static void Clear()
         {
             Input.keys.Clear();
-            Input.mouseButtons.Clear();
             Input.touchList = new Touch[0];
             Input.mousePosition = Vector3.zero;
             Input.acceleration = Vector3.zero;
