@@ -1439,7 +1439,7 @@ public class MainMenuManager : MonoBehaviour {
 
 	/// <summary>
 	/// Static so a race scene can return to the menu; the scene is loaded only when no menu
-	/// instance exists. goBackToTrackSelect is not read here.
+	/// instance exists. goBackToTrackSelect enters the level select instead of the main menu.
 	/// </summary>
 	public static void Load(bool goBackToTrackSelect = false){
 		Debug.Log("Called Main Menu Load");
@@ -1447,7 +1447,7 @@ public class MainMenuManager : MonoBehaviour {
 			RaceManager.instance.ResetVariables();
 		}
 
-		enterState = State.mainMenu;
+		enterState = goBackToTrackSelect ? State.levelSelect : State.mainMenu;
 
 		if(Instance == null){
 			AutoFade.LoadScenePredefinedColorFade("MainMenu", 0, 0, AutoFade.LoadingScreenType.StandardLoadingScreen, false);

@@ -187,7 +187,7 @@ public static class ScoreTable
         while (score >= levelBasePoints)
         {
             level++;
-            incrementBasePoints = (lastBasePointTaken + ((level - levelUps.Length) * baseContinousIncrease));
+            incrementBasePoints = (lastBasePointTaken + ((level - levelUps.Length + 1) * baseContinousIncrease));
             levelBasePoints += incrementBasePoints;
         }
 
@@ -222,7 +222,7 @@ public static class ScoreTable
         while (score >= levelBasePoints)
         {
             level++;
-            incrementBasePoints = (lastBasePointTaken + ((level - levelUps.Length) * baseContinousIncrease));
+            incrementBasePoints = (lastBasePointTaken + ((level - levelUps.Length + 1) * baseContinousIncrease));
             levelBasePoints += incrementBasePoints;
         }
 

@@ -223,9 +223,7 @@ public class TrackManager : MonoBehaviour
                 racers[i + 1] = savedRacer;
                 racers[i].posChangeSinceLastTest++;
                 racers[i + 1].posChangeSinceLastTest--;
-                // The loop increment makes i equal 1 next, not 0, so slots 0 and 1 are not
-                // compared again after a restart.
-                i = 0;
+                i = -1;
             }
         }
     }

@@ -306,6 +306,7 @@ public class AfterRaceTests : EngineTest
     {
         Profile.PlayerProfile ann = Profile.CreateAccount("Ann");
         RaceManager rm = Race(RaceSetupVO.GameMode.TimeTrial, track: 1);
+        Profile.LoadedProfile.experiencePoints = 1100;
         rm.raceSetupVO.raceSpeed = RaceSpeed.ccm200;
         Racer me = Join("Ann", human: true);
         Collect(rm, me);
@@ -322,8 +323,9 @@ public class AfterRaceTests : EngineTest
         menu.Click_Next();
         Engine.Step();
         Assert.Equal(new[] { "0", "0" }, Labels(screen, "Rows/ScoreRow/ScoreColumn/Place/", "Value/Text", "Points/Text"));
-        ScoreTable.GetCurrentLevel(Saved(ann).experiencePoints, out _, out float rest);
-        Assert.Equal((int)rest + " POINTS", Label(screen, "Rows/LowerRow/LevelBar/Bar/BarAndSubtitle/SubTitle"));
+        // 1100 + 19 XP: past 580 points each level costs 70 more than the one before, so level 7 runs from 840 to 1170.
+        Assert.Equal(new[] { "7", "8", "51 POINTS" }, Labels(screen, "Rows/LowerRow/LevelBar/Bar/", "Current_Level/Text", "Next_Level/Text", "BarAndSubtitle/SubTitle"));
+        Assert.Equal(7, Saved(ann).playerLevel);
     }
 
     // ---------- 28: cup ranking and podium ----------

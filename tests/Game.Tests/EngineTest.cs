@@ -41,6 +41,8 @@ public abstract class EngineTest : IDisposable
         Profile.AllProfiles.Clear();
         GamepadPlayerMapper.GamepadCount = 0;
         Racer.mainRacer = null;
+        FieldInfo enter = typeof(MainMenuManager).GetField("enterState", flags);
+        enter.SetValue(null, Enum.Parse(enter.FieldType, "waitForTouch"));
     }
 
     /// <summary>A field of o, or a static field when o is a Type, looked up through the base classes (inspector fields are often private).</summary>

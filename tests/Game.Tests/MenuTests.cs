@@ -14,12 +14,6 @@ public class MenuTests : EngineTest
 {
     const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
-    public MenuTests()
-    {
-        FieldInfo enter = typeof(MainMenuManager).GetField("enterState", All);
-        enter.SetValue(null, Enum.Parse(enter.FieldType, "waitForTouch"));
-    }
-
     static void SetStatic(Type t, string field, object v) { t.GetField(field, All).SetValue(null, v); }
     /// <summary>Forgets the loaded accounts, so the next load reads the saved files.</summary>
     static void ResetAccounts() { SetStatic(typeof(Profile).GetNestedType("PlayerAccounts", All), "playerAccounts", null); }

@@ -67,6 +67,9 @@ public class RaceItemTests : EngineTest
         Assert.InRange(track.GetDistanceToFirstRacer(me), 0.19f * len, 0.21f * len);
         Assert.Equal(track.GetDistanceToNextRacer(me), track.GetDistanceToPreviousRacer(next));
         Assert.Equal(-1f, track.GetDistanceToFirstRacer(first));
+        // Passing the whole field in one frame makes the last racer the leader at once.
+        RaceScene.Place(me, 0.5f);
+        Assert.Equal(1, track.GetRacerPos(me));
     }
 
     [Fact]
@@ -251,6 +254,8 @@ public class RaceItemTests : EngineTest
         OpenPause();
         pause.Click_Exit();
         Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 600));
+        // Leaving an offline race returns to the track choice.
+        Assert.Equal("levelSelect", Get(typeof(MainMenuManager), "enterState").ToString());
     }
 
     [Fact]
