@@ -558,6 +558,12 @@ public class AIWaypoint : MonoBehaviour
             return;
         }
 
+        if (newPointer == this) // merged into ourselves, so the link just goes away
+        {
+            RemoveFollowPoint(oldPointer);
+            return;
+        }
+
         // The FollowPoint object is kept and only retargeted, so its settings and its place in
         // followPoints stay. Its distance and sqrdDistance still hold the old target's values
         // until CalcDistances runs.
@@ -681,6 +687,8 @@ public class AIWaypoint : MonoBehaviour
         Debug.Log("Deleting");
         foreach (FollowPoint fp in followPoints)
         {
+            if (fp.point == null)
+                continue;
             fp.point.RemovePreviousPoint(this);
             fp.point.Cleanup();
         }
@@ -691,6 +699,8 @@ public class AIWaypoint : MonoBehaviour
         // which edits previousPoints while the loop runs.
         foreach (AIWaypoint pp in _previousPoints)
         {
+            if (pp == null)
+                continue;
             pp.RemoveFollowPoint(this);
             pp.Cleanup();
         }
@@ -782,6 +792,8 @@ public class AIWaypoint : MonoBehaviour
         Vector3 temp = Vector3.zero;
         foreach (FollowPoint fp in followPoints)
         {
+            if (fp.point == null)
+                continue;
             temp = fp.point.tr.position - tr.position;
             temp.y = 0;
             meanVec += temp.normalized;
@@ -789,6 +801,8 @@ public class AIWaypoint : MonoBehaviour
 
         foreach (AIWaypoint pp in previousPoints)
         {
+            if (pp == null)
+                continue;
             temp = pp.tr.position - tr.position;
             temp.y = 0;
             meanVec -= temp.normalized;
