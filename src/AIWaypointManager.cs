@@ -296,7 +296,7 @@ public class AIWaypointManager : MonoBehaviour
     }
     public static GameObject[] GetAllWaypointObjects()
     {
-        return instance.GetComponentsInChildren<GameObject>();
+        return instance.GetComponentsInChildren<AIWaypoint>().Select(p => p.gameObject).ToArray();
     }
 
     #endregion
