@@ -168,8 +168,8 @@ public class AiSight : MonoBehaviour
         }
         else
         {
-            // With one item it is returned without the respawning check done in the loop.
-            if (itemsInSight.Count == 1)
+            // With one item that is not respawning it is returned directly.
+            if (itemsInSight.Count == 1 && !itemsInSight[0].isRespawning)
             {
                 return itemsInSight[0].tr.position;
             }
