@@ -32,6 +32,7 @@ public class DataCollector
     /// </summary>
     public void Reset(Racer racer, RaceSetupVO race_vo, WK_ScoreMenu.CategoryData categoriesData)
     {
+        this.Usubscribe();
         this.totalenemiesHit = 0;
         this.collectedEnergy = 0;
         this.lastDrivenDistance = 0;
