@@ -48,7 +48,7 @@ public class DeviceInfo : MonoBehaviour
 	float deviceFPS = 0;
 	public static float DeviceFPS { get { return instance.deviceFPS; } }
 	
-	public static StrengthType strength { get { return instance.AndroidStrength(); } }
+	public static StrengthType strength { get { return instance.currentTargetStrength; } }
 	StrengthType currentTargetStrength = StrengthType.medium;
 	
 	

@@ -173,6 +173,8 @@ public static class RaceScene
         kart.transform.Find("BoostBar").gameObject.AddComponent<RacerBoostbarFiller>();
         anim.steeringWheelTransforms = anim.wheelTransforms.Take(2).ToArray();
         anim.brakeWheelTransforms = anim.wheelTransforms.Skip(2).ToArray();
+        // The skidmark prefab is a trail that the kart stops emitting when a wheel lifts.
+        anim.skidmarkRenderer = Prefab("Skidmark", typeof(PigeonCoopToolkit.Effects.Trails.Trail));
         factory.kartPrefab = Filled(kart);
         factory.drivers = Enum.GetValues(typeof(RacerTypes)).Cast<RacerTypes>().Select(t => new RacerFactory.DriverVisuals
         {

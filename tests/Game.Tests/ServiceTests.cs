@@ -103,6 +103,8 @@ public class ServiceTests : EngineTest
         Engine.Reset();
 
         Assert.Equal((int)DeviceInfo.StrengthType.fast, PlayerPrefs.GetInt("info_deviceTargetStrength"));
+        // The raised target set the preset at once.
+        Assert.Equal(GraphicsSetup.QualitySetting.high, GraphicsSetup.instance.ParticleEffects);
         float fps = PlayerPrefs.GetFloat("info_deviceStrength");
         Assert.InRange(fps, 55f, 61f);
         Assert.Equal(fps, DeviceInfo.DeviceFPS);
@@ -131,31 +133,23 @@ public class ServiceTests : EngineTest
     [Fact]
     public void The_graphics_preset_follows_the_device_strength()
     {
-        RuntimePlatform platform = Application.platform;
-        int cores = SystemInfo.processorCount, memory = SystemInfo.graphicsMemorySize, clock = SystemInfo.processorFrequency;
         GraphicsSetup g = GraphicsSetup.instance;
-        try
-        {
-            Application.platform = RuntimePlatform.Android;
-            SystemInfo.processorCount = 4; SystemInfo.graphicsMemorySize = 1024; SystemInfo.processorFrequency = 2000;
-            DeviceInfo.instance.UpdateQualitySettings();
-            Assert.Equal((true, false, GraphicsSetup.QualitySetting.medium, 0), (g.UseShadows, g.UseFog, g.ParticleEffects, QualitySettings.antiAliasing));
+        // A fresh install starts at the medium target.
+        DeviceInfo.instance.UpdateQualitySettings();
+        Assert.Equal((true, false, GraphicsSetup.QualitySetting.medium, 0), (g.UseShadows, g.UseFog, g.ParticleEffects, QualitySettings.antiAliasing));
 
-            SystemInfo.processorFrequency = 1500;
-            DeviceInfo.instance.UpdateQualitySettings();
-            Assert.Equal((false, false, GraphicsSetup.QualitySetting.low, 0), (g.UseShadows, g.UseSkidmarks, g.CameraQuality, QualitySettings.antiAliasing));
+        // The next start reads the saved target, and the preset follows it.
+        Object.Destroy(DeviceInfo.instance.gameObject);
+        Engine.Step();
+        PlayerPrefs.SetInt("info_deviceTargetStrength", (int)DeviceInfo.StrengthType.slow);
+        DeviceInfo.instance.UpdateQualitySettings();
+        Assert.Equal((false, false, GraphicsSetup.QualitySetting.low, 0), (g.UseShadows, g.UseSkidmarks, g.CameraQuality, QualitySettings.antiAliasing));
 
-            Application.isEditor = true;
-            DeviceInfo.instance.UpdateQualitySettings();
-            Assert.Equal((true, true, GraphicsSetup.QualitySetting.high, 2), (g.UseShadows, g.UseFog, g.ParticleEffects, QualitySettings.antiAliasing));
-        }
-        finally
-        {
-            Application.isEditor = false;
-            Application.platform = platform;
-            SystemInfo.processorCount = cores; SystemInfo.graphicsMemorySize = memory; SystemInfo.processorFrequency = clock;
-            g.SetDefaultSetup(DeviceInfo.strength);
-        }
+        Object.Destroy(DeviceInfo.instance.gameObject);
+        Engine.Step();
+        PlayerPrefs.SetInt("info_deviceTargetStrength", (int)DeviceInfo.StrengthType.fast);
+        DeviceInfo.instance.UpdateQualitySettings();
+        Assert.Equal((true, true, GraphicsSetup.QualitySetting.high, 2), (g.UseShadows, g.UseFog, g.ParticleEffects, QualitySettings.antiAliasing));
     }
 
     // ---- 39. leaderboard and achievement reports ----
