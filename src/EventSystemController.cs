@@ -150,9 +150,9 @@ public class EventSystemController : MonoBehaviour
 				}
 				// hack om het aan staan te houden, zolang er 1 instance in de scene staat
 				else {
-					// Only this component is destroyed; the duplicate's GameObject is still marked
-					// DontDestroyOnLoad below.
+					// Only this component is destroyed; the duplicate skips the rest of the setup.
 					Destroy(this);
+					return;
 				}
 		
 				inputModule = this.GetComponent<WK_InControlInputModule>();
