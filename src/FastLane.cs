@@ -18,7 +18,7 @@ public sealed class FastLane : BaseAward
 
     /// <summary>
     /// Looks for a return to place 1 within TimeToChange seconds of reaching lastPlaceNumber,
-    /// summing timeSincePlaceChange only over steps where the place number rises.
+    /// summing timeSincePlaceChange only over steps where the place number falls.
     /// </summary>
     public override int Check()
     {
@@ -39,7 +39,7 @@ public sealed class FastLane : BaseAward
             }
             if (lostFirstPlace) 
             {
-                if (lastPlace < this.placeChange[i].place)
+                if (lastPlace > this.placeChange[i].place)
                 {
                     lastTimeSincePlaceChangeSum += this.placeChange[i].timeSincePlaceChange;
                     // Once the summed time reaches 5 s, tracking stops until lastPlaceNumber is
