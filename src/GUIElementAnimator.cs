@@ -150,7 +150,7 @@ public class GUIElementAnimator : MonoBehaviour {
 		
 		if(zoomIn)
 		{
-			tr.localScale = finalScale;
+			tr.localScale = endScale;
 		}
 		if(moveIn)
 		{
