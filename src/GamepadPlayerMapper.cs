@@ -167,15 +167,14 @@ public class GamepadPlayerMapper : WonderSingleton<GamepadPlayerMapper>
 
         /// <summary>
         /// Returns true only when an empty slot was filled. A player that already has a device just
-        /// gets the device swapped in, with no remapping, and false is returned, so callers raise
-        /// no attach event.
+        /// gets the device swapped in and its action sets remapped, and false is returned, so
+        /// callers raise no attach event.
         /// </summary>
         public bool SetGamepadForPlayer(InputDevice gamepad)
         {
             if (!Dirty)
             {
-                this.gamepad = gamepad;
-                remote = IsRemote(this.gamepad);
+                SetGamepad(gamepad);
                 return false;
             }
             this.gamepad = gamepad;
@@ -478,8 +477,7 @@ public class GamepadPlayerMapper : WonderSingleton<GamepadPlayerMapper>
     bool _DETACH_RUNNING = false;
 
     /// <summary>
-    /// Takes the device away from the first player whose slot still holds one, which is not
-    /// necessarily the player who owned this device.
+    /// Takes the device away from the player whose slot holds this device.
     /// </summary>
     void DetachDevice(InputDevice device)
     {
@@ -507,7 +505,7 @@ public class GamepadPlayerMapper : WonderSingleton<GamepadPlayerMapper>
         {
             InputDevice prior = player.Gamepad;
 
-            if (player.RemoveGamePad(device))
+            if (prior == device && player.RemoveGamePad(device))
             {
                 return prior;
             }
