@@ -42,9 +42,10 @@ public class HandHeldItem : MonoBehaviour
             case ItemType.blackout:
             case ItemType.boxingGloves:
             case ItemType.itemBomb:
-                // currentObject is passed for both arguments, so the old object and the new one
-                // are the same reference here.
-                StartCoroutine(SetItemActive(oldObject,currentObject));
+                // currentObject holds the rotator, whose scale shows the held item. When it is
+                // already held, it is not faded out before fading in again.
+                currentObject = rotator.gameObject;
+                StartCoroutine(SetItemActive(oldObject != currentObject ? oldObject : null, currentObject));
                 return true;
             default:
                 StartCoroutine(Fade(false));
