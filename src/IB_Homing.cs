@@ -159,12 +159,12 @@ public class IB_Homing : ItemBehaviour {
         if(targetRacer == null || currentPoint == null || currentPoint.point == null) {
             return;
         }
-        // target is fixed at activation, so after a re-target the item still steers toward the
-        // first racer's position.
-        _wayToTarget = target.position - tr.position;
+        // The item steers toward the current target racer, so a re-target changes its course.
+        _wayToTarget = targetRacer.Tr.position - tr.position;
         if(_wayToTarget.sqrMagnitude > followingDistance * followingDistance && !isCloseEnoughToTarget) {
             _wayToWaypoint = currentPoint.point.tr.position - tr.position;
             _wayToWaypoint.y = 0;
+            float waypointSqrDistance = _wayToWaypoint.sqrMagnitude;
             // Turns the velocity toward the waypoint over _SlerpDuration. _t only resets when
             // moving backward.
             _wayToWaypoint = Vector3.Slerp(rb.velocity, _wayToWaypoint, _t / _SlerpDuration);
@@ -173,7 +173,7 @@ public class IB_Homing : ItemBehaviour {
             
             // Within 25 units of the waypoint it advances. Going forward, no next waypoint means
             // homing directly.
-            if(_wayToWaypoint.sqrMagnitude < 25 * 25) {
+            if(waypointSqrDistance < 25 * 25) {
                 if (forward) {
                     AIWaypoint.FollowPoint nextPoint = new AIWaypoint.FollowPoint();
                     nextPoint.point = AIWaypointManager.GetShortestWayNextPoint(currentPoint.point, targetRacer.Tr.position);
