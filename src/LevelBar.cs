@@ -68,7 +68,7 @@ public class LevelBar : MonoBehaviour
             // Example: 200 points at speed 100 takes about 2 s; time reaching 1 makes SmoothStep
             // return endScore exactly and ends the loop. Equal start and end skip the loop
             // entirely.
-            time += Time.deltaTime / (scoreDifference / speed);
+            time += Time.deltaTime / (Mathf.Abs(scoreDifference) / speed);
             currentScore = Mathf.SmoothStep(startScore, endScore, time);
             scoreOverFlow = this.SetScore(currentScore);
             // Skipped on the first frame, when there is no previous overflow to compare.
