@@ -130,6 +130,7 @@ public class Menu_CharacterEditor : MonoBehaviour {
         // actions is created in OnEnable, so OnDisable expects OnEnable to have run first.
         actions.Destroy();
         playerGamepads.Clear();
+        targetPlayer = null;
 
         textP1.ChangeText(string.Empty);
         textP2.ChangeText(string.Empty);
