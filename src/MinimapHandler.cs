@@ -405,7 +405,8 @@ public class MinimapHandler : MonoBehaviour {
 
 				float alphaOfNext				= GetAlphaFromData(raceDataOfNext);
 				float alphaOfHim				= GetAlphaFromData(raceDataOfHim);
-				if(alphaOfHim > alphaOfNext && alphaOfHim - alphaOfNext <= iconAlphaDistanceForFlip){
+				if(alphaOfHim > alphaOfNext && alphaOfHim - alphaOfNext <= iconAlphaDistanceForFlip
+					&& racerIcons.ContainsKey(raceDataOfNext.racer) && racerIcons.ContainsKey(raceDataOfHim.racer)){
 					racerIcons[raceDataOfNext.racer].Rotate(!racerIcons[raceDataOfHim.racer].IsUpsideDown);
 				}
 			}
