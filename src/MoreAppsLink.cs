@@ -88,6 +88,11 @@ public class MoreAppsLink : MonoBehaviour
 				// that opens the store.
 				touched = true;
 			}
+			else
+			{
+				scrollViewRectIcons.horizontal = true;
+				scrollViewRectFeatures.horizontal = true;
+			}
 		}
 	}
 }
