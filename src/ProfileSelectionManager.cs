@@ -102,7 +102,7 @@ public class ProfileSelectionManager : MonoBehaviour
             if(loadedButton != null)
             {
                 EventSystemController.SelectButton(loadedButton);
-            } else
+            } else if (profileContainer.childCount > 0)
             {
                 // When no button matches the loaded profile, the first child in the container is
                 // selected.
