@@ -44,7 +44,7 @@ public class RESTNetwork : MonoBehaviour
 
     public WWW GET(string url, Action<WWW> onComplete)
     {
-        WWW request = new WWW(url, new byte[1], GetHeader("application/json", "GET"));
+        WWW request = new WWW(url, null, GetHeader("application/json", "GET"));
         if (onComplete != null)
             StartCoroutine(WaitForRequest(request, onComplete));
 
