@@ -1404,10 +1404,9 @@ public class Racer : MonoBehaviour
 		yield return new WaitForSeconds(duration);
 		if (isOwner && !player.isPlayerControlled) {
 			GetComponent<RacerControllerAIBase>().setAiDirtBehaviour(1f, 1f);
-			if (personalHUD != null) {
-				personalHUD.EndSplashParticle();
-			}
-			
+		}
+		else if (isOwner && personalHUD != null) {
+			personalHUD.EndSplashParticle();
 		}
 		recoverFromPaint = null;
 		foreach (var manager in animationManagers)
@@ -1678,9 +1677,8 @@ public class Racer : MonoBehaviour
 			invincibleUntimedStacks = 0;
 		}
 
-		// invincibleStacks is never incremented in this class, so endInvincible is sent on each
-		// expiry even while other invincibility stacks are still active.
-		if (invincibleStacks <= 0)
+		// endInvincible is sent only once no invincibility stack remains active.
+		if (invincibleStacks <= 0 && invincibleUntimedStacks <= 0)
 		{
 			ChangeState(States.endInvincible, false);
 		}
