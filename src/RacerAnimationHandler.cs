@@ -111,7 +111,7 @@ public class RacerAnimationHandler : MonoBehaviour
 	public class AnimationActionItemUse : AnimationAction
 	{
 		/// <summary>
-		/// This is the key for the static item-animation dictionary. Several actions may share a
+		/// This is the key for the handler's item-animation dictionary. Several actions may share a
 		/// type.
 		/// </summary>
 		public ItemType type;
@@ -550,13 +550,13 @@ public class RacerAnimationHandler : MonoBehaviour
 
 
 	/// <summary>
-	/// This dictionary is static, and Awake only adds to it. A second handler instance, or a scene
-	/// reload that runs Awake again, adds every item animation a second time.
+	/// Each handler keeps its own dictionary, filled once in its Awake from its own item
+	/// animations.
 	/// </summary>
-	static Dictionary<ItemType, List<AnimationAction>> itemAnimationsDict = new Dictionary<ItemType, List<AnimationAction>>();
+	Dictionary<ItemType, List<AnimationAction>> itemAnimationsDict = new Dictionary<ItemType, List<AnimationAction>>();
 
 	/// <summary>
-	/// This is true only after some handler's Awake has registered at least one animation for the
+	/// This is true only after this handler's Awake has registered at least one animation for the
 	/// type.
 	/// </summary>
 	public bool ItemHasSpecialAnimation(ItemType type)
