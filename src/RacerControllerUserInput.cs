@@ -102,6 +102,11 @@ public class RacerControllerUserInput : RacerController
 
 	private void ChangeToAnotherGamepad (InputDevice device)
 	{
+		if(WonderSingleton<GamepadPlayerMapper>.Instance.GetPlayerForCurrentActiveGamepad() == null)
+		{
+			return;
+		}
+
 		// The old pad gives back its action set before a fresh set is built and mapped for the new
 		// device.
 		playerGamePad.Return(racerActions);
