@@ -309,7 +309,7 @@ public class RacerFollowCam : MonoBehaviour
 		// and callback proceed.
 		StartCoroutine(MoveToStartStateCo());
 
-		WK_HUDScreenManager.instance.ShowBlackBorders(false);
+		if(WK_HUDScreenManager.instance != null) WK_HUDScreenManager.instance.ShowBlackBorders(false);
 
 		if (onFinishedCallback != null){
 			onFinishedCallback();
