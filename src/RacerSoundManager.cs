@@ -471,9 +471,12 @@ public class RacerSoundManager : MonoBehaviour
             // Adds up to motorPitchOverdrive once t reaches timeUntilMaxPitch. With the defaults,
             // 4 + 3 = 7.
             motorPitch += motorPitchOverdrive * Mathf.Clamp01(t / timeUntilMaxPitch);
-            // This is applied on every frame, not only while drifting. With 0.7 the pitch becomes
+            // This is applied only while drifting. With 0.7 the pitch becomes
             // 30%, so 7 turns into 2.1.
-            motorPitch *= 1 - pitchReductionWhileDrifting;
+            if (sliding)
+            {
+                motorPitch *= 1 - pitchReductionWhileDrifting;
+            }
             engineBase.pitch = motorPitch;
             engineOverlay.pitch = motorPitch;
         }
