@@ -550,6 +550,8 @@ public class RacerVehicle : MonoBehaviour
         // Start.
         boxCollider.size = new Vector3(boxCollider.size.x + 0.5f, boxCollider.size.y, boxCollider.size.z + 0.5f);
         currentMaxSpeed = setup.boostMaxSpeed * speedMultiplier;
+        if (isDrifting && isOwner)
+            currentMaxSpeed *= setup.driftingMaxSpeedAdjustment;
         currentMaxTorque = setup.boostTorque * torqueMultiplier;
     }
 
@@ -558,6 +560,8 @@ public class RacerVehicle : MonoBehaviour
         isBoosting = false;
         boxCollider.size = boxColliderSize;
         currentMaxSpeed = setup.maxSpeed;
+        if (isDrifting && isOwner)
+            currentMaxSpeed *= setup.driftingMaxSpeedAdjustment;
         currentMaxTorque = setup.torque;
     }
 
@@ -809,8 +813,8 @@ public class RacerVehicle : MonoBehaviour
             steeringAdjustment /= driftingPower;
 
         RemoveSteeringAdjustment(SteeringAdjustmentTypes.driftingSlowdown);
-        // This undoes the division from startDrifting. A boost that starts or ends during a drift
-        // overwrites currentMaxSpeed, so the two do not always cancel.
+        // This undoes the scaling from startDrifting. A boost that starts or ends during a drift
+        // applies the same factor to its new cap, so the two cancel.
         currentMaxSpeed = currentMaxSpeed / setup.driftingMaxSpeedAdjustment;
     }
 
