@@ -190,7 +190,7 @@ namespace Ralrenix
                 Dragged();
                 if (touchable == null || touchable.Count == 0)
                 {
-                    TouchDragEvent(mouseGameCameraWorldPosition);
+                    TouchDragEvent(mouseViewPortPos);
                     return;
                 }
                 TouchDragEvent(mouseViewPortPos);
