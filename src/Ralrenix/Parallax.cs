@@ -96,7 +96,7 @@ namespace Ralrenix
             if ((axisForXAxis & ParallaxAxis.zAxis) != 0) MetaAccel.x = Mathf.Max(MetaAccel.x, parallax.CurrentValue.z);
 
             if ((axisForYAxis & ParallaxAxis.xAxis) != 0) MetaAccel.y = accel.x;
-            if ((axisForYAxis & ParallaxAxis.yAxis) != 0) MetaAccel.y = Mathf.Max(MetaAccel.y, parallax.CurrentValue.y);
+            if ((axisForYAxis & ParallaxAxis.yAxis) != 0) MetaAccel.y = (axisForYAxis & ParallaxAxis.xAxis) != 0 ? Mathf.Max(MetaAccel.y, parallax.CurrentValue.y) : parallax.CurrentValue.y;
             if ((axisForYAxis & ParallaxAxis.zAxis) != 0) MetaAccel.y = Mathf.Max(MetaAccel.y, parallax.CurrentValue.z);
 
             // UI moves 100 times further: tilt 0.2 at strength 0.5 moves 10 units versus 0.1.
@@ -111,9 +111,8 @@ namespace Ralrenix
             }
             else
             {
-                // World start position written as a local position; these only match when the
-                // object's parent sits at the origin unrotated.
-                transform.localPosition = tempPosition;
+                // World start position written back as a world position.
+                transform.position = tempPosition;
             }
         }
     }
