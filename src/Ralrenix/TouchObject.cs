@@ -75,13 +75,19 @@ namespace Ralrenix
 		{
 			inputManager = InputManager.I;
 
-			// The struct is copied into the list, so HandleNoTouch resets the list entries, not
-			// this object's data.
+			// The struct is copied into the list; HandleNoTouch resets this object's data through
+			// touchObjects.
 			dataList.Add(data);
+			touchObjects.Add(this);
 
 			Init = true;
 
 			OnEnable ();
+		}
+
+		void OnDestroy()
+		{
+			touchObjects.Remove(this);
 		}
 		
 		void OnEnable()
@@ -233,6 +239,7 @@ namespace Ralrenix
 		}
 
 		static List< InputData > dataList = new List< InputData >();
+		static List< TouchObject > touchObjects = new List< TouchObject >();
 
 		public static void HandleNoTouch()
 		{
@@ -241,6 +248,14 @@ namespace Ralrenix
 				InputData d = dataList[ i ];
 				d.state = 0;
 				dataList[ i ] = d;
+			}
+
+			for (int i = touchObjects.Count - 1; i >= 0; i--)
+			{
+				if (touchObjects[ i ] == null)
+					touchObjects.RemoveAt( i );
+				else
+					touchObjects[ i ].data.state = 0;
 			}
 		}
 		#endregion
