@@ -63,7 +63,7 @@ public class ScoreVO
 
         awardValues = checkValues;
         bestAward = GetBestRandomAward();
-        awardScore = bestAward.FinalScore;
+        awardScore = bestAward != null ? bestAward.FinalScore : 0;
 
         // The total is the old experience plus this race's points, so it is the new experience
         // total.
@@ -183,7 +183,9 @@ public class ScoreVO
         }
 
         Debug.Log("Picking 1 out of " + bestAwards.Count + " awards");
-        // Throws if no award is won.
+        // Returns null if no award is won.
+        if (bestAwards.Count == 0)
+            return null;
         return bestAwards[UnityEngine.Random.Range(0, bestAwards.Count)];
     }
 
