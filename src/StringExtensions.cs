@@ -11,9 +11,8 @@ public static class StringExtensions
 	/// <param name="hex8Digits">Hex8 digits.</param>
 	public static string Colored (this string text, int hex8Digits)
 	{
-		// The int is written in decimal, not hex, so it only matches the hex colour tag when its
-		// decimal digits read as the wanted hex digits.
-		return COLOR_START + hex8Digits + COLOR_MID + text + COLOR_END;
+		// The int is written as eight hex digits to match the hex colour tag.
+		return COLOR_START + hex8Digits.ToString ("x8") + COLOR_MID + text + COLOR_END;
 	}
 
 	/// <summary>
