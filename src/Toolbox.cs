@@ -150,7 +150,7 @@ public static class Toolbox {
 
 	public static void SnapToFloor(Transform tr, float height){
 		// Starts one unit above the object so a pivot lying on the road still hits it.
-		if (Physics.Raycast (tr.position + Vector3.up, Vector3.down * 6, out hit, (float) RoadLayer)) {
+		if (Physics.Raycast (tr.position + Vector3.up, Vector3.down, out hit, 6f, RoadLayer)) {
 			tr.position = hit.point + Vector3.up * height;
 		}
 	}
