@@ -137,11 +137,12 @@ public class TransformBouncer : MonoBehaviour
 			
 			if (doneFading != null)
 			{
-				// Cleared after the call, so a callback fires once and a new one set inside it is
-				// also dropped.
-				doneFading();
+				// Cleared before the call, so a callback fires once and a new one set inside it is
+				// kept.
+				Action finished = doneFading;
 				
 				doneFading = null;
+				finished();
 			}
 		}
 	}
@@ -178,6 +179,11 @@ public class TransformBouncer : MonoBehaviour
 	{
 		doneFading = finished;
 		ScaleIn();
+		if (!enabled)
+		{
+			doneFading = null;
+			if (finished != null) finished();
+		}
 	}
 	
 	/// <summary>Scales Out.</summary>
@@ -186,6 +192,11 @@ public class TransformBouncer : MonoBehaviour
 	{
 		doneFading = finished;
 		ScaleOut();
+		if (!enabled)
+		{
+			doneFading = null;
+			if (finished != null) finished();
+		}
 	}
 
 	#endregion
@@ -285,6 +296,7 @@ public class TransformBouncer : MonoBehaviour
 	}
 	
 	public System.Collections.IEnumerator Bounce(float scaleInTime, float scaleOutTime, float maxScale) {
+		float savedTime = upScaleTime;
 		ScaleOut();
 		// Set after ScaleOut, but Update reads it each frame, so the new length applies from the
 		// first step.
@@ -299,6 +311,7 @@ public class TransformBouncer : MonoBehaviour
 		while (enabled){
 			yield return null;
 		}
+		upScaleTime = savedTime;
 	}
 
 	
@@ -353,6 +366,7 @@ public class TransformBouncer : MonoBehaviour
 		// Stops everything on this component, including coroutines started from the Bounce and
 		// MoveAndZoom helpers.
 		StopAllCoroutines ();
+		enabled = false;
 		// Jumps straight to the final scale and makes it the new end value.
 		SetScale (currentScale = endValue = targetScale);
 	}
