@@ -27,4 +27,12 @@ public class UI_Blink : MonoBehaviour {
 		blink = DOTween.Sequence ().SetAs (infinite);
 		blink.Append (text.DOColor (transparent, blinkSpeed).SetEase (Ease.OutQuint)).Append(text.DOColor (startColor, blinkSpeed*1.5f).SetEase (Ease.OutQuad));
 	}
+
+	void OnDisable(){
+		if (blink != null) {
+			blink.Kill ();
+			blink = null;
+			text.color = startColor;
+		}
+	}
 }
