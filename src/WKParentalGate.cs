@@ -73,6 +73,7 @@ public class WKParentalGate : MonoBehaviour
     private Vector2 startPosition;
     private Vector2 endPosition;
     public bool isVisible = false;
+    private bool answered = false;
 
     void Awake()
     {
@@ -140,6 +141,11 @@ public class WKParentalGate : MonoBehaviour
     /// </summary>
     public void checkResult(Button sender)
     {
+        if(answered)
+        {
+            return;
+        }
+        answered = true;
         if(sender.GetComponentInChildren<Text>().text.Equals(randomNumber.ToString()))
         {
             moveOutParentalGate(true);
@@ -159,6 +165,11 @@ public class WKParentalGate : MonoBehaviour
 
     public void closeParentalGate()
     {
+        if(answered)
+        {
+            return;
+        }
+        answered = true;
         moveOutParentalGate(false);
         delayActionFor(_blockFailureAction, PG_DELAY_FOR_BLOCK);
     }
