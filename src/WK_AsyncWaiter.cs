@@ -47,7 +47,7 @@ public sealed class WK_AsyncWaiter
         {
             if (_list[i].value == -1)
             {
-                if (i == _list.Count - 1)
+                if (i == _list.Count - 1 && totalCalls == 0)
                     callBack(true);
             }
             else
