@@ -12,13 +12,16 @@ public class WK_IngameHUDTouchObject : MonoBehaviour
 	{
 		if (!touchActive) return;
 
+		bool found = false;
 		for (int i = 0; i < Input.touches.Length; i++) 
 		{
 			// Only the finger that started this touch can end it; other fingers are ignored.
 			if(Input.touches[i].fingerId != touch.fingerId) continue;
-			if(Input.touches[i].phase == TouchPhase.Ended) TouchEnd();
+			found = true;
+			if(Input.touches[i].phase == TouchPhase.Ended || Input.touches[i].phase == TouchPhase.Canceled) TouchEnd();
 			break;
 		}
+		if (!found) TouchEnd();
 	}
 	
 	public void TouchStart(Touch touch)
