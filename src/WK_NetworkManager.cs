@@ -122,8 +122,11 @@ public class WK_NetworkManager : NetworkManager
 	private void OnDestroy()
 	{
 		// The shutdown below may read Instance, so the warning is silenced before it runs.
-		SuppressWarning();
-		OnNetworkShutdown();
+		if (instance == this || (instance == null && singleton == this))
+		{
+			SuppressWarning();
+			OnNetworkShutdown();
+		}
 
 		// The static reference is cleared only if it points to this object, so destroying a
 		// duplicate leaves the live manager registered.
@@ -491,6 +494,11 @@ public class WK_NetworkManager : NetworkManager
 		// transport is restarted.
 		foreach (NetworkConnection conn in NetworkServer.connections)
 		{
+			if (conn == null)
+			{
+				continue;
+			}
+
 			// Sets the isReady flag to false for the client on the server.
 			conn.isReady = false;
 			conn.Disconnect();

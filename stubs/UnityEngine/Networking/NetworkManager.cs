@@ -9,6 +9,14 @@ namespace UnityEngine.Networking
 
         public NetworkClient client { get; private set; }
 
+        // The manager that woke last.
+        public static NetworkManager singleton;
+
+        void Awake()
+        {
+            singleton = this;
+        }
+
         public bool StartServer()
         {
             if (!NetworkServer.Listen(this, networkAddress, networkPort))
