@@ -113,8 +113,8 @@ public class WK_OptionsMenu : WK_BasicHUDMenu
 
     void Update()
     {
-        // This is read as a bool each frame, unlike the WasPressed check in the pause menu.
-        if(EventSystemController.Instance.MenuActions.Cancel)
+        // This reads WasPressed, like the check in the pause menu.
+        if(EventSystemController.Instance.MenuActions.Cancel.WasPressed)
         {
             Click_Back();
         }
