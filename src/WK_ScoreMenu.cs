@@ -339,6 +339,7 @@ public class WK_ScoreMenu : WK_BasicHUDMenu
     levelBar.SetScoreInstant(scoreVO.totalScore);
     if (scoreVO != null && scoreVO.bestAward != null)
     {
+      AchieveAward();
       FinishMedal();
     }
     if (textCopy != null)
