@@ -148,11 +148,11 @@ public class WK_TimeTrialMenu : WK_BasicHUDMenu
 
 		if (Profile.IsProfileLoaded)
 		{
-			// Saves if either the time or the score improved; with || the score check is skipped
-			// when the time already counts as improved.
+			// Saves if either the time or the score improved; with | both checks always run, so the
+			// score is updated even when the time already counts as improved.
 			if (Profile.LoadedProfile.GetGlobalRaceData.CupBySpeedAndID(setup.raceSpeed, setup.cupID)
 				.TrackByID(setup.raceTrackID).SetNewTime(time)
-				|| Profile.LoadedProfile.GetGlobalRaceData.CupBySpeedAndID(setup.raceSpeed, setup.cupID)
+				| Profile.LoadedProfile.GetGlobalRaceData.CupBySpeedAndID(setup.raceSpeed, setup.cupID)
 					.TrackByID(setup.raceTrackID).SetNewScore(score))
 			{
 				Profile.Save();
