@@ -125,6 +125,10 @@ public class WK_NetworkServerManager : MonoBehaviour {
 
 		  foreach (NetworkConnection connections in NetworkServer.connections) {
 
+			  if (connections == null) {
+				  continue;
+			  }
+
 			  Debug.Log("Current connection entry: " + connections.connectionId + " " + connections.isReady + " " + connections.address);
 
 		  }
