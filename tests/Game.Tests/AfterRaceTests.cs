@@ -263,6 +263,8 @@ public class AfterRaceTests : EngineTest
         // Bea still holds the top time: no "best beaten" badge.
         Assert.False(root.transform.Find("BestBeaten").gameObject.activeSelf);
         Assert.Equal(new[] { 75.5f, 90f, -1f }, Track(Saved(ann), 1).AllTimeBests[0..3]);
+        // The score is kept too, though the time already improved.
+        Assert.Equal(ScoreTable.PointsPerPosition(1), Track(Saved(ann), 1).BestScore);
     }
 
     // ---------- 27: score and XP ----------
@@ -326,6 +328,8 @@ public class AfterRaceTests : EngineTest
         // 1100 + 19 XP: past 580 points each level costs 70 more than the one before, so level 7 runs from 840 to 1170.
         Assert.Equal(new[] { "7", "8", "51 POINTS" }, Labels(screen, "Rows/LowerRow/LevelBar/Bar/", "Current_Level/Text", "Next_Level/Text", "BarAndSubtitle/SubTitle"));
         Assert.Equal(7, Saved(ann).playerLevel);
+        // The skip still reports the award that was won.
+        Assert.True(Get<ScoreVO>(menu, "scoreVO").awardCollected);
     }
 
     // ---------- 28: cup ranking and podium ----------

@@ -155,6 +155,11 @@ public class MenuTests : EngineTest
         MenuScene m = BuildMenu();
         Assert.Same(m.screens["mainMenu"], m.Active);
         Assert.False(m.back.interactable); // the root has no way back
+        // A second scene's event system only drops its controller; the profile is not read again.
+        Profile.LoadedProfile.showedMultiplayerInfo = true;
+        new GameObject("EventSystem 2", typeof(WK_InControlInputModule), typeof(EventSystemController));
+        Engine.Step();
+        Assert.True(Profile.LoadedProfile.showedMultiplayerInfo);
 
         m.menu.Click_Highscore();
         Engine.RunSeconds(1f);

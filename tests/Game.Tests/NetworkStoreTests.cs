@@ -153,6 +153,15 @@ public class NetworkStoreTests : EngineTest
         Engine.Step();
         WKParentalGate.Instance.checkResult(Answer(true));
         Assert.Equal((1, 1), (passed, failed));
+
+        // Only the first tap answers: a second one while the gate slides out changes nothing.
+        Engine.RunSeconds(1.5f);
+        WKParentalGate.Show("MainMenu_Canvas", () => passed++, () => failed++);
+        Engine.Step();
+        WKParentalGate.Instance.checkResult(Answer(false));
+        WKParentalGate.Instance.checkResult(Answer(true));
+        Engine.RunSeconds(1.5f);
+        Assert.Equal((1, 2), (passed, failed));
     }
 
     [Fact]
@@ -320,6 +329,18 @@ public class NetworkStoreTests : EngineTest
         WKParentalGate.Instance.checkResult(Answer(true));
         Assert.Equal("https://example.invalid/app/4711?cc=en", Application.lastOpenedURL);
         Assert.True(icons.horizontal);
+
+        // Offline a tap opens nothing and leaves the lists scrollable.
+        Application.internetReachability = NetworkReachability.NotReachable;
+        try
+        {
+            link.openLink();
+            Assert.True(icons.horizontal);
+        }
+        finally
+        {
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        }
     }
 
     // ---- 36: help web view ----
@@ -444,6 +465,10 @@ public class NetworkStoreTests : EngineTest
         Assert.Equal(RacerTypes.panda, first.VisualSetup.racerType);
         Assert.Equal(RacerTypes.robot, second.VisualSetup.racerType);
         Assert.False(((GameObject)Get(menu, "TimeTrialButton")).activeSelf);
+
+        // Pulling out the second pad leaves the first player holding the first pad.
+        InputManager.DetachDevice(pad2);
+        Assert.Same(pad1, WonderSingleton<GamepadPlayerMapper>.Instance.PlayerOne.Gamepad);
     }
 
     [Fact]
@@ -479,6 +504,11 @@ public class NetworkStoreTests : EngineTest
         Assert.True(WK_NetworkInfo.isServer);
         Assert.Equal("network_lobby", State());
         Assert.NotNull(WK_NetworkPlayer.primaryLocalPlayer);
+
+        // A second manager going away leaves the hosted session up.
+        UnityEngine.Object.Destroy(new GameObject("NetworkManager").AddComponent<WK_NetworkManager>().gameObject);
+        Engine.Step();
+        Assert.Equal(WK_NetworkInfo.NetworkStates.inGameroom, WK_NetworkInfo.currentState);
 
         // Alone the host cannot be ready.
         Assert.False(menu.Click_Ready());

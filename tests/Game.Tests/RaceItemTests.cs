@@ -99,6 +99,10 @@ public class RaceItemTests : EngineTest
 
         Give(me, new ItemBoost());
         Assert.True(me.IsBoosting);
+        // The used item fades out of the driver's hand.
+        Engine.RunSeconds(0.5f);
+        Transform inHand = Get<Transform>(me.HandTransform.GetComponentInChildren<HandHeldItem>(), "rotator");
+        Assert.Equal(Vector3.zero, inHand.localScale);
 
         Give(me, new ItemBlackout());
         Assert.True(other.GetComponent<RacerVehicle>().MaxSpeedAdjustment < 1f);
@@ -286,6 +290,15 @@ public class RaceItemTests : EngineTest
         Engine.Step();
         MinimapHandler minimap = UnityEngine.Object.FindObjectOfType<MinimapHandler>();
         Assert.InRange(((Image)Get(minimap, "barImg")).fillAmount, 0.45f, 0.55f);
+
+        // A racer whose icon is gone is skipped, also when it runs right beside another.
+        Racer[] ais = RaceManager.instance.allRacers.Where(r => r != me).ToArray();
+        minimap.RemoveRacer(ais[0]);
+        foreach (Racer ai in ais.Take(2)) RaceScene.Place(ai, 0.02f);
+        RaceScene.Place(ais[0], 0.31f);
+        RaceScene.Place(ais[1], 0.3f);
+        Engine.Step();
+        Assert.Equal(5, UnityEngine.Object.FindObjectsOfType<MinimapIcon>().Length);
     }
 
     [Fact]

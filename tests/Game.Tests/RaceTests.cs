@@ -67,6 +67,18 @@ public class RaceTests : EngineTest
         Assert.Equal(40f * 1.5f * 1.15f, baboo.MaxSpeed, 3);
         Assert.Equal(StartPositionHandler.instance.GetPosition(1).position, Racer.mainRacer.Position);
         Assert.Equal(race.allRacers.Count, race.allRacers.Select(r => r.Position).Distinct().Count());
+
+        // A start marker snaps only onto the road just below it, not onto other colliders.
+        GameObject crate = new GameObject("Crate");
+        crate.transform.position = new Vector3(0f, -3f, -500f);
+        crate.AddComponent<BoxCollider>();
+        Transform marker = new GameObject("Marker").transform;
+        marker.position = new Vector3(0f, 0f, -500f);
+        Toolbox.SnapToFloor(marker, 0f);
+        Assert.Equal(new Vector3(0f, 0f, -500f), marker.position);
+        crate.layer = LayerMask.NameToLayer("road");
+        Toolbox.SnapToFloor(marker, 0f);
+        Assert.Equal(new Vector3(0f, -2.5f, -500f), marker.position);
     }
 
     static void Touch(int finger, TouchPhase phase, float x, float y)
@@ -119,6 +131,9 @@ public class RaceTests : EngineTest
         Assert.False(me.IsBoosting);
         Assert.InRange(me.CurrentBoostLoading, 0f, 0.02f);
         Assert.Equal(topSpeed, me.MaxSpeed);
+        // A boost that starts and ends within a drift leaves the normal cap once the drift ends.
+        kart.startDrifting(1); kart.startBoost(); kart.endBoost(); kart.stopDrifting();
+        Assert.Equal(topSpeed, me.MaxSpeed, 3);
 
         GameObject grass = new GameObject("Grass");
         grass.layer = LayerMask.NameToLayer("road");
@@ -136,6 +151,11 @@ public class RaceTests : EngineTest
     {
         RaceScene.StartSingleRace();
         Racer me = Racer.mainRacer;
+        // A gamepad plugged in and pulled out again leaves no pad active: the touch controls go on.
+        InControl.InputDevice pad = new InControl.InputDevice("Pad");
+        InControl.InputManager.AttachDevice(pad);
+        Engine.Step();
+        InControl.InputManager.DetachDevice(pad);
         RaceScene.Place(me, 0.02f);
         Rigidbody body = me.GetComponent<Rigidbody>();
         body.velocity = me.transform.forward * 20f;
@@ -151,6 +171,15 @@ public class RaceTests : EngineTest
 
         Tap(960f, 540f, 0f, 90);
         Assert.InRange(me.CurrentBoostLoading, 0.13f, 0.17f);
+        // The finger leaves the brake button while the HUD is hidden: the brake is let go once it shows again.
+        IngameHUDController controls = UnityEngine.Object.FindObjectOfType<IngameHUDController>();
+        Touch(2, TouchPhase.Began, 960f, 540f);
+        Assert.True(controls.Braking);
+        IngameHUDHandler.ToggleAllHUDs(false);
+        Touch(2, TouchPhase.Ended, 960f, 540f);
+        IngameHUDHandler.ToggleAllHUDs(true);
+        Engine.Step();
+        Assert.False(controls.Braking);
         Tap(200f, 300f, 300f);
         Engine.Step();
         Assert.True(me.IsBoosting, "swipe up on the left half boosts");
@@ -189,6 +218,16 @@ public class RaceTests : EngineTest
             Vector3 towards = next.transform.position - ai.Position;
             Assert.True(Vector3.Angle(ai.transform.forward, new Vector3(towards.x, 0f, towards.z)) < 20f);
         }
+
+        // An item box seen and then taken by someone else is no longer steered to.
+        AiSight sight = ais[0].GetComponentInChildren<AiSight>();
+        GameObject box = new GameObject("ItemBox") { tag = "pickupItem" };
+        box.transform.position = ais[0].Position + ais[0].transform.forward * 10f;
+        ItemObject item = box.AddComponent<ItemObject>();
+        sight.SendMessage("OnTriggerEnter", box.AddComponent<BoxCollider>());
+        Assert.Equal(box.transform.position, sight.getPickupItem(ais[0].Position));
+        item.isRespawning = true;
+        Assert.Equal(Vector3.zero, sight.getPickupItem(ais[0].Position));
     }
 
     [Fact]
@@ -228,6 +267,12 @@ public class RaceTests : EngineTest
         Assert.True(Vector3.Angle(Vector3.up, me.transform.up) < 1f);
         Assert.True(Vector3.Angle(RaceScene.Tangent(0.25f), me.transform.forward) < 25f);
         Assert.True(me.IsInvincible);
+        // Flipped again while still invincible: the first timer running out leaves the second.
+        Engine.RunSeconds(1f);
+        me.transform.rotation = Quaternion.Euler(0f, 0f, 180f);
+        Engine.RunSeconds(1f);
+        Assert.True(me.IsInvincible);
+        Assert.True(me.GetComponent<RacerVehicle>().isInvincible);
     }
 
     [Fact]

@@ -194,6 +194,13 @@ public class ServiceTests : EngineTest
         WK_AsyncWaiter.CreateReportScore((value, board, answer) => answers.Add(answer), list.Take(1).ToList(), results.Add);
         answers[0](true);
         Assert.Equal(new[] { false, true }, results);
+
+        // An unset last entry does not answer before the pending reports.
+        answers.Clear();
+        WK_AsyncWaiter.CreateReportScore((value, board, answer) => answers.Add(answer), list.Take(2).ToList(), results.Add);
+        Assert.Equal(new[] { false, true }, results);
+        answers[0](true);
+        Assert.Equal(new[] { false, true, true }, results);
     }
 
     // ---- 40. touch and gyro parallax ----
@@ -205,6 +212,7 @@ public class ServiceTests : EngineTest
         cam.orthographic = true;
         TouchObject pad = Spawn<TouchObject>("SwipePad");
         Set(pad, "touchWithoutCollider", true);
+        Set(pad, "dragable", true);
         int touched = 0, dragged = 0, released = 0;
         pad.OnTouch += () => touched++;
         InputManager.I.Dragged += () => dragged++;
@@ -218,6 +226,7 @@ public class ServiceTests : EngineTest
 
         Finger(TouchPhase.Began, 960);
         Finger(TouchPhase.Moved, 1200);
+        Assert.Equal(cam.ScreenToWorldPoint(new Vector3(1200f, 540f)).x, pad.transform.position.x, 3); // dragged under the finger
         Finger(TouchPhase.Ended, 1200);
         Assert.Equal((1, 1, 1), (touched, dragged, released));
 
@@ -289,6 +298,15 @@ public class ServiceTests : EngineTest
         c.BreakConnection(a);
         Assert.Equal(0, a.FollowPointCount);
         Assert.Empty(c.GetAllPreviousPoints());
+
+        // Merging a point into the one before it drops the link between them instead of making a self-link.
+        AIWaypoint d = AIWaypointManager.CreateWaypoint(new Vector3(30, 0, 0));
+        a.AddNewFollowpoint(c);
+        c.AddNewFollowpoint(d);
+        c.MergePointIntoOtherPoint(a);
+        Assert.False(a.HasFollowPoint(a));
+        Assert.True(a.HasFollowPoint(d));
+        Assert.Equal(1, a.FollowPointCount);
     }
 
     [Fact]
