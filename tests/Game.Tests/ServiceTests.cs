@@ -103,6 +103,8 @@ public class ServiceTests : EngineTest
         Engine.Reset();
 
         Assert.Equal((int)DeviceInfo.StrengthType.fast, PlayerPrefs.GetInt("info_deviceTargetStrength"));
+        // The raised target set the preset at once.
+        Assert.Equal(GraphicsSetup.QualitySetting.high, GraphicsSetup.instance.ParticleEffects);
         float fps = PlayerPrefs.GetFloat("info_deviceStrength");
         Assert.InRange(fps, 55f, 61f);
         Assert.Equal(fps, DeviceInfo.DeviceFPS);
@@ -131,31 +133,23 @@ public class ServiceTests : EngineTest
     [Fact]
     public void The_graphics_preset_follows_the_device_strength()
     {
-        RuntimePlatform platform = Application.platform;
-        int cores = SystemInfo.processorCount, memory = SystemInfo.graphicsMemorySize, clock = SystemInfo.processorFrequency;
         GraphicsSetup g = GraphicsSetup.instance;
-        try
-        {
-            Application.platform = RuntimePlatform.Android;
-            SystemInfo.processorCount = 4; SystemInfo.graphicsMemorySize = 1024; SystemInfo.processorFrequency = 2000;
-            DeviceInfo.instance.UpdateQualitySettings();
-            Assert.Equal((true, false, GraphicsSetup.QualitySetting.medium, 0), (g.UseShadows, g.UseFog, g.ParticleEffects, QualitySettings.antiAliasing));
+        // A fresh install starts at the medium target.
+        DeviceInfo.instance.UpdateQualitySettings();
+        Assert.Equal((true, false, GraphicsSetup.QualitySetting.medium, 0), (g.UseShadows, g.UseFog, g.ParticleEffects, QualitySettings.antiAliasing));
 
-            SystemInfo.processorFrequency = 1500;
-            DeviceInfo.instance.UpdateQualitySettings();
-            Assert.Equal((false, false, GraphicsSetup.QualitySetting.low, 0), (g.UseShadows, g.UseSkidmarks, g.CameraQuality, QualitySettings.antiAliasing));
+        // The next start reads the saved target, and the preset follows it.
+        Object.Destroy(DeviceInfo.instance.gameObject);
+        Engine.Step();
+        PlayerPrefs.SetInt("info_deviceTargetStrength", (int)DeviceInfo.StrengthType.slow);
+        DeviceInfo.instance.UpdateQualitySettings();
+        Assert.Equal((false, false, GraphicsSetup.QualitySetting.low, 0), (g.UseShadows, g.UseSkidmarks, g.CameraQuality, QualitySettings.antiAliasing));
 
-            Application.isEditor = true;
-            DeviceInfo.instance.UpdateQualitySettings();
-            Assert.Equal((true, true, GraphicsSetup.QualitySetting.high, 2), (g.UseShadows, g.UseFog, g.ParticleEffects, QualitySettings.antiAliasing));
-        }
-        finally
-        {
-            Application.isEditor = false;
-            Application.platform = platform;
-            SystemInfo.processorCount = cores; SystemInfo.graphicsMemorySize = memory; SystemInfo.processorFrequency = clock;
-            g.SetDefaultSetup(DeviceInfo.strength);
-        }
+        Object.Destroy(DeviceInfo.instance.gameObject);
+        Engine.Step();
+        PlayerPrefs.SetInt("info_deviceTargetStrength", (int)DeviceInfo.StrengthType.fast);
+        DeviceInfo.instance.UpdateQualitySettings();
+        Assert.Equal((true, true, GraphicsSetup.QualitySetting.high, 2), (g.UseShadows, g.UseFog, g.ParticleEffects, QualitySettings.antiAliasing));
     }
 
     // ---- 39. leaderboard and achievement reports ----
@@ -200,6 +194,13 @@ public class ServiceTests : EngineTest
         WK_AsyncWaiter.CreateReportScore((value, board, answer) => answers.Add(answer), list.Take(1).ToList(), results.Add);
         answers[0](true);
         Assert.Equal(new[] { false, true }, results);
+
+        // An unset last entry does not answer before the pending reports.
+        answers.Clear();
+        WK_AsyncWaiter.CreateReportScore((value, board, answer) => answers.Add(answer), list.Take(2).ToList(), results.Add);
+        Assert.Equal(new[] { false, true }, results);
+        answers[0](true);
+        Assert.Equal(new[] { false, true, true }, results);
     }
 
     // ---- 40. touch and gyro parallax ----
@@ -211,6 +212,7 @@ public class ServiceTests : EngineTest
         cam.orthographic = true;
         TouchObject pad = Spawn<TouchObject>("SwipePad");
         Set(pad, "touchWithoutCollider", true);
+        Set(pad, "dragable", true);
         int touched = 0, dragged = 0, released = 0;
         pad.OnTouch += () => touched++;
         InputManager.I.Dragged += () => dragged++;
@@ -224,6 +226,7 @@ public class ServiceTests : EngineTest
 
         Finger(TouchPhase.Began, 960);
         Finger(TouchPhase.Moved, 1200);
+        Assert.Equal(cam.ScreenToWorldPoint(new Vector3(1200f, 540f)).x, pad.transform.position.x, 3); // dragged under the finger
         Finger(TouchPhase.Ended, 1200);
         Assert.Equal((1, 1, 1), (touched, dragged, released));
 
@@ -295,6 +298,15 @@ public class ServiceTests : EngineTest
         c.BreakConnection(a);
         Assert.Equal(0, a.FollowPointCount);
         Assert.Empty(c.GetAllPreviousPoints());
+
+        // Merging a point into the one before it drops the link between them instead of making a self-link.
+        AIWaypoint d = AIWaypointManager.CreateWaypoint(new Vector3(30, 0, 0));
+        a.AddNewFollowpoint(c);
+        c.AddNewFollowpoint(d);
+        c.MergePointIntoOtherPoint(a);
+        Assert.False(a.HasFollowPoint(a));
+        Assert.True(a.HasFollowPoint(d));
+        Assert.Equal(1, a.FollowPointCount);
     }
 
     [Fact]
