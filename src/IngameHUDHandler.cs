@@ -295,13 +295,11 @@ public class IngameHUDHandler : MonoBehaviour
 		allHudHandler.Add(this);
 		maxLapCount = RaceManager.instance.raceSetupVO.raceTrack.lapCount;
 		SetLapText(1);
-		ItemToIcon[] array = itemToIconMapper;
-		foreach (ItemToIcon itemToIcon in array)
+		foreach (ItemToIcon itemToIcon in itemToIconMapper)
 		{
 			itemToIcon.icon.SetActive(false);
 		}
-		GameObject[] array2 = rankNumbers;
-		foreach (GameObject gameObject in array2)
+		foreach (GameObject gameObject in rankNumbers)
 		{
 			gameObject.SetActive(false);
 		}
@@ -325,7 +323,6 @@ public class IngameHUDHandler : MonoBehaviour
 
 	private void SetupElements()
 	{
-		bool flag = !EventSystemController.IsGamepad || RaceManager.instance.raceSetupVO.gameMode != RaceSetupVO.GameMode.koRace;
 		SetupObjectForAnchor(lapCount, lapcountAnchor_UpperLeft);
 		SetupObjectForAnchor(positionIndicator, positionAnchor_UpperLeft_spacing);
 		SetupObjectForAnchor(itemIndicator, itemAnchor_UpperRight_spacing);
@@ -427,17 +424,17 @@ public class IngameHUDHandler : MonoBehaviour
 	/// </summary>
 	public void SetupSplitscreen(bool splitVert = false, bool rescale = true)
     {
-        int num = RaceManager.instance.raceSetupVO.splitscreenPlayerCount + RaceManager.instance.raceSetupVO._debug_aiSplitscreenCount;
+        int hudCount = RaceManager.instance.raceSetupVO.splitscreenPlayerCount + RaceManager.instance.raceSetupVO._debug_aiSplitscreenCount;
         Vector3 v = Vector3.up;
         // Two-player sideways split: the whole HUD is rotated 90° toward each player and shown at
         // half scale.
-        if (RaceManager.instance.raceSetupVO.isSidewaysSplitscreen && num == 2)
+        if (RaceManager.instance.raceSetupVO.isSidewaysSplitscreen && hudCount == 2)
         {
             splitVert = true;
             // Below about 5:3 (for example 4:3 = 1.33) the 4:3 holder is used; 16:9 = 1.78 uses
             // the 16:9 holder.
-            bool flag = (float)Screen.width / (float)Screen.height < 1.6666666f;
-            completeHUD_holder.SetParent((!flag) ? holder16_9 : holder4_3, false);
+            bool narrowerThan5To3 = (float)Screen.width / (float)Screen.height < 1.6666666f;
+            completeHUD_holder.SetParent((!narrowerThan5To3) ? holder16_9 : holder4_3, false);
             if (rescale)
             {
                 holder4_3.localScale = Vector3.one * 0.5f;
@@ -485,11 +482,11 @@ public class IngameHUDHandler : MonoBehaviour
             }
             completeUI.GetComponent<CanvasScaler>().referenceResolution = referenceResolution;
         }
-        Rect rect = Toolbox.ConfigureSplitscreen(_racerID, num, splitVert);
+        Rect rect = Toolbox.ConfigureSplitscreen(_racerID, hudCount, splitVert);
         hudCamera.rect = rect;
         screenRect = rect;
         this.splitVert = splitVert;
-        racerCount = num;
+        racerCount = hudCount;
         // The viewport is normalized 0..1; it is scaled to pixels here only for the touch
         // rectangle, while screenRect keeps the normalized value.
         rect.x *= Screen.width;
@@ -726,8 +723,7 @@ public class IngameHUDHandler : MonoBehaviour
 
 	public void ToggleBasicUIElements(bool enable)
 	{
-		GameObject[] array = basicUIElements;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject gameObject in basicUIElements)
 		{
 			gameObject.SetActive(enable);
 		}
@@ -911,8 +907,7 @@ public class IngameHUDHandler : MonoBehaviour
 		{
 			_oldItemIcon.SetActive(false);
 		}
-		ItemToIcon[] array = itemToIconMapper;
-		foreach (ItemToIcon itemToIcon in array)
+		foreach (ItemToIcon itemToIcon in itemToIconMapper)
 		{
 			if (itemToIcon.type == type)
 			{
@@ -997,8 +992,8 @@ public class IngameHUDHandler : MonoBehaviour
 
 	public void DisplayLastLapTime(int lap)
 	{
-		float num = _currentTime - pastLapTime;
-		pastLapTime += num;
+		float lapTime = _currentTime - pastLapTime;
+		pastLapTime += lapTime;
 	}
 
 	public void StartSplashParticle(int playerPos)
@@ -1102,14 +1097,14 @@ public class IngameHUDHandler : MonoBehaviour
 	{
 		nearClipRect = default(Rect);
 		float nearClipPlane = hudCamera.nearClipPlane;
-		float num = hudCamera.fieldOfView * 0.5f;
-		num *= Mathf.Deg2Rad;
-		float num2 = Mathf.Tan(num) * nearClipPlane;
-		float num3 = num2 / (float)hudCamera.pixelHeight * (float)hudCamera.pixelWidth;
-		nearClipRect.xMin = 0f - num3;
-		nearClipRect.xMax = num3;
-		nearClipRect.yMin = 0f - num2;
-		nearClipRect.yMax = num2;
+		float halfFov = hudCamera.fieldOfView * 0.5f;
+		halfFov *= Mathf.Deg2Rad;
+		float halfHeight = Mathf.Tan(halfFov) * nearClipPlane;
+		float halfWidth = halfHeight / (float)hudCamera.pixelHeight * (float)hudCamera.pixelWidth;
+		nearClipRect.xMin = 0f - halfWidth;
+		nearClipRect.xMax = halfWidth;
+		nearClipRect.yMin = 0f - halfHeight;
+		nearClipRect.yMax = halfHeight;
 	}
 
 	/// <summary>
@@ -1128,8 +1123,8 @@ public class IngameHUDHandler : MonoBehaviour
 			position.x -= (float)(Screen.width / 2);
 		}
 		// Integer division: on an odd width such as 1081 each half is treated as 540 pixels wide.
-		float num = Screen.width / (WK_NetworkInfo.isSplitscreenGame ? 2 : 1);
-		position.x /= num;
+		float screenPartWidth = Screen.width / (WK_NetworkInfo.isSplitscreenGame ? 2 : 1);
+		position.x /= screenPartWidth;
 		// Turns 0..1 into -1..1 around the centre, then scales by the near-plane half-width. With
 		// width 1920, x = 1440 gives 0.75, then 0.5, then 0.5 * xMax.
 		position.x -= 0.5f;
