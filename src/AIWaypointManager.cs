@@ -346,8 +346,6 @@ public class AIWaypointManager : MonoBehaviour
     }
     AIWaypoint _currentNearestPoint = null;
     AIWaypoint _p;
-    float _x;
-    float _y;
     private float _currentShortestDist = float.MaxValue;
     float _distA;
     float _distB;
@@ -458,28 +456,28 @@ public class AIWaypointManager : MonoBehaviour
         _prevPoint = false;
         for (int i = 0; i < _followPoints.Count; i++)
         {
-            _flwP = _followPoints[i];
-            _distVec = _flwP.point.tr.position - currentPos;
+            _followP = _followPoints[i];
+            _distVec = _followP.point.tr.position - currentPos;
             _distVec.y *= 5;
             _dist = _distVec.sqrMagnitude;
             if (_currentShortestDist > _dist)
             {
                 _currentShortestDist = _dist;
-                _nextPoint = _flwP.point;
+                _nextPoint = _followP.point;
             }
         }
 
         _points = _currentNearestPoint.GetAllPreviousPoints();
         for (int i = 0; i < _points.Count; i++)
         {
-            _fP = _points[i];
-            _distVec = _fP.tr.position - currentPos;
+            _prevP = _points[i];
+            _distVec = _prevP.tr.position - currentPos;
             _distVec.y *= 5;
             _dist = _distVec.sqrMagnitude;
             if (_currentShortestDist > _dist)
             {
                 _currentShortestDist = _dist;
-                _nextPoint = _fP;
+                _nextPoint = _prevP;
                 _prevPoint = true;
             }
         }
@@ -501,8 +499,8 @@ public class AIWaypointManager : MonoBehaviour
     AIWaypoint _nextPoint;
     Vector3 _distVec;
     float _dist;
-    AIWaypoint _fP;
-    AIWaypoint.FollowPoint _flwP;
+    AIWaypoint _prevP;
+    AIWaypoint.FollowPoint _followP;
     List<AIWaypoint> _points;
     List<AIWaypoint.FollowPoint> _followPoints;
     bool _prevPoint;
@@ -856,13 +854,13 @@ public class AIWaypointManager : MonoBehaviour
 
         MegaShape _spline = GameObject.Find("Path").GetComponent<MegaShape>();
         float _return = 0f;
-        int uu = 0;
-        Vector3 off1 = Vector3.zero;
-        float utt = 0f;
+        int kn = 0;
+        Vector3 tangent = Vector3.zero;
+        float alpha = 0f;
         Vector3 _currPoint = Vector3.zero;
         foreach (var currPoint in path)
         {
-            _currPoint = _spline.FindNearestPointWorld(currPoint.tr.position, 1, ref uu, ref off1, ref utt);
+            _currPoint = _spline.FindNearestPointWorld(currPoint.tr.position, 1, ref kn, ref tangent, ref alpha);
             _return += (_currPoint - currPoint.tr.position).magnitude;
         }
 
