@@ -57,7 +57,7 @@ public abstract class BaseAward
         int result = -1;
         // With 3 colours and 3 tiers the step is 1, so tier i maps to colour i; with 5 tiers the
         // step is 0.6, truncated to 0, so every tier gets colour 0.
-        float num = (float)BaseAward.MEDALCOLOR.Length / (float)this.values.Length;
+        float colourStep = (float)BaseAward.MEDALCOLOR.Length / (float)this.values.Length;
         for (int i = 0; i < this.values.Length; i++)
         {
             if (this.referenceValue < this.values[i].value)
@@ -66,7 +66,7 @@ public abstract class BaseAward
             }
             // The step is truncated before multiplying, so the index never exceeds the colour
             // array as long as there are at least as many tiers as colours.
-            this.medalColor = BaseAward.MEDALCOLOR[(int)num * i];
+            this.medalColor = BaseAward.MEDALCOLOR[(int)colourStep * i];
             result = this.values[i].points;
         }
 

@@ -12,15 +12,15 @@ public class FloatingText : MonoBehaviour
         bouncer = GetComponent<TransformBouncer>();
     }
 
-    public IEnumerator Animate( int i, Vector3 targetPosition, float s, float s2 )
+    public IEnumerator Animate( int fadeInTime, Vector3 targetPosition, float holdTime, float fadeOutTime )
     {
-        fader.FadeIn(i);
+        fader.FadeIn(fadeInTime);
         // Started without waiting, so the move and zoom run alongside the wait and fade-out
         // instead of delaying them.
         StartCoroutine(bouncer.MoveAndZoom(targetPosition));
-        yield return new WaitForSeconds(s);
+        yield return new WaitForSeconds(holdTime);
         // Yielding on the fade-out makes callers resume only after the popup has fully faded.
-        yield return StartCoroutine(fader.FadeOutCoroutine(s2));
+        yield return StartCoroutine(fader.FadeOutCoroutine(fadeOutTime));
     }
 
     public void FinishUp()

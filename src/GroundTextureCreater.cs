@@ -106,10 +106,10 @@ public class GroundTextureCreater
     /// </summary>
     private static float CalcHeight(float i, float row)
     {
-        float num = i / row - 0.5f;
-        num *= 2;
-        num *= num;
-        num = 1 - num;
-        return num;
+        float height = i / row - 0.5f;
+        height *= 2;
+        height *= height;
+        height = 1 - height;
+        return height;
     }
 }

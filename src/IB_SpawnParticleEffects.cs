@@ -44,9 +44,9 @@ public class IB_SpawnParticleEffects : ItemBehaviour
 	protected override void Awake()
 	{
 		base.Awake();
-		IB_CollidedWithRacer cwr = null;
-		IB_BounceFromObjects bfo = null;
-		IB_HitSomething cw = null;
+		IB_CollidedWithRacer collidedWithRacer = null;
+		IB_BounceFromObjects bounceFromObjects = null;
+		IB_HitSomething hitSomething = null;
 		foreach(ParticleSetup ps in particleSetups)
 		{
 			ps.obj = transform;
@@ -65,54 +65,54 @@ public class IB_SpawnParticleEffects : ItemBehaviour
 				break;
 			// Prefers IB_HitSomething. Otherwise both bounces and racer hits trigger the effect.
 			case TriggerType.onCollision:
-				cw = GetComponent<IB_HitSomething>();
-				if(cw != null)
+				hitSomething = GetComponent<IB_HitSomething>();
+				if(hitSomething != null)
 				{
-					cw.onHitSomething += ps.Triggered;
+					hitSomething.onHitSomething += ps.Triggered;
 				}
 				else
 				{
-					bfo = GetComponent<IB_BounceFromObjects>();
-					if(bfo != null)
+					bounceFromObjects = GetComponent<IB_BounceFromObjects>();
+					if(bounceFromObjects != null)
 					{
-						bfo.onBounce += ps.Triggered;
+						bounceFromObjects.onBounce += ps.Triggered;
 					}
-					cwr = GetComponent<IB_CollidedWithRacer>();
-					if(cwr != null)
+					collidedWithRacer = GetComponent<IB_CollidedWithRacer>();
+					if(collidedWithRacer != null)
 					{
-						cwr.onRacerHit += ps.Triggered;
+						collidedWithRacer.onRacerHit += ps.Triggered;
 					}
 				}
 				break;
 			// Falls back to the racer hits of IB_HitSomething when IB_CollidedWithRacer is absent.
 			case TriggerType.onRacerHit:
-				cwr = GetComponent<IB_CollidedWithRacer>();
-				if(cwr != null)
+				collidedWithRacer = GetComponent<IB_CollidedWithRacer>();
+				if(collidedWithRacer != null)
 				{
-					cwr.onRacerHit += ps.Triggered;
+					collidedWithRacer.onRacerHit += ps.Triggered;
 				}
 				else
 				{
-					cw = GetComponent<IB_HitSomething>();
-					if(cw != null)
+					hitSomething = GetComponent<IB_HitSomething>();
+					if(hitSomething != null)
 					{
-						cw.onHitRacer += ps.Triggered;
+						hitSomething.onHitRacer += ps.Triggered;
 					}
 				}
 				break;
 			// Falls back to any hit of IB_HitSomething when there is no bouncer.
 			case TriggerType.onLevelObjectHit:
-				bfo = GetComponent<IB_BounceFromObjects>();
-				if(bfo != null)
+				bounceFromObjects = GetComponent<IB_BounceFromObjects>();
+				if(bounceFromObjects != null)
 				{
-					bfo.onBounce += ps.Triggered;
+					bounceFromObjects.onBounce += ps.Triggered;
 				}
 				else
 				{
-					cw = GetComponent<IB_HitSomething>();
-					if(cw != null)
+					hitSomething = GetComponent<IB_HitSomething>();
+					if(hitSomething != null)
 					{
-						cw.onHitSomething += ps.Triggered;
+						hitSomething.onHitSomething += ps.Triggered;
 					}
 				}
 				break;

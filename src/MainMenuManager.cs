@@ -464,8 +464,8 @@ public class MainMenuManager : MonoBehaviour {
 					submenuScreen_main.transform.FindChild("ProfileButton").gameObject.SetActive(false);
 				}else{
 					TextLocalization.LoadLanguage(CommonUtils.getLanguage());
-					WK_AchievementManager niftyAchievementObj = WK_AchievementManager.Instance();
-					niftyAchievementObj.updateAchievements(false);
+					WK_AchievementManager achievementManager = WK_AchievementManager.Instance();
+					achievementManager.updateAchievements(false);
 				}
 
 				// The start screen resets history to a single mainMenu entry, so Back from it
@@ -482,8 +482,8 @@ public class MainMenuManager : MonoBehaviour {
 					startScreenButton.SetActive(false);
 				}else{
 					TextLocalization.LoadLanguage(CommonUtils.getLanguage());
-					WK_AchievementManager niftyAchievementObj = WK_AchievementManager.Instance();
-					niftyAchievementObj.updateAchievements(false);
+					WK_AchievementManager achievementManager = WK_AchievementManager.Instance();
+					achievementManager.updateAchievements(false);
 				}
 
 				stateStack.Clear();

@@ -116,16 +116,16 @@ public class RaceSetupVO
     /// </summary>
     public string ParseSetupIntoString()
     {
-        string stringy = string.Empty;
-        stringy = Toolbox.AddToString(stringy, (float)networkType);
-        stringy = Toolbox.AddToString(stringy, cupID);
-        stringy = Toolbox.AddToString(stringy, raceTrackID);
-        stringy = Toolbox.AddToString(stringy, (float)gameMode);
-        stringy = Toolbox.AddToString(stringy, (float)raceSpeed);
-        stringy = Toolbox.AddToString(stringy, spawnItemBoxes);
-        stringy = Toolbox.AddToString(stringy, currentCupTrackID);
+        string setupString = string.Empty;
+        setupString = Toolbox.AddToString(setupString, (float)networkType);
+        setupString = Toolbox.AddToString(setupString, cupID);
+        setupString = Toolbox.AddToString(setupString, raceTrackID);
+        setupString = Toolbox.AddToString(setupString, (float)gameMode);
+        setupString = Toolbox.AddToString(setupString, (float)raceSpeed);
+        setupString = Toolbox.AddToString(setupString, spawnItemBoxes);
+        setupString = Toolbox.AddToString(setupString, currentCupTrackID);
 
-        return stringy;
+        return setupString;
     }
 
     public void ParseSetupFromString(string setup)

@@ -204,10 +204,10 @@ public class WK_StartScreenManager : MonoBehaviour{
 
 		//collecting the kart wheels
 
-		Transform[] wheelz = racer.GetComponent<RacerAnimationManager_Kart>().wheelTransforms;
-		for (int z = 0; z < wheelz.Length; z++) {
+		Transform[] wheels = racer.GetComponent<RacerAnimationManager_Kart>().wheelTransforms;
+		for (int z = 0; z < wheels.Length; z++) {
 			// Collects the first child of each wheel transform, not the wheel transform itself.
-			allWheels.Add(wheelz[z].GetChild(0));
+			allWheels.Add(wheels[z].GetChild(0));
 		}
 		RacerAnimationManager raceAni = null;
 		raceAni = racer.GetComponent<RacerAnimationManager>();
@@ -227,9 +227,9 @@ public class WK_StartScreenManager : MonoBehaviour{
 		allAnimators.Add(raceAni);
 
 		//playing engine sound
-		RacerSoundManager soundManaki = racer.GetComponent<RacerSoundManager>();
-		soundManaki.PlayEngineSound(1f, 1f, 0f);
-		soundManagers.Add(soundManaki);
+		RacerSoundManager racerSoundManager = racer.GetComponent<RacerSoundManager>();
+		racerSoundManager.PlayEngineSound(1f, 1f, 0f);
+		soundManagers.Add(racerSoundManager);
 
 		// Runs after the engine sound is started, so every audio source on the racer and its
 		// children ends up disabled.
