@@ -65,7 +65,7 @@ public static class WK_NetworkInfo
 
 		public Game()
         {
-			maxPlayerCount = 6;
+			maxPlayerCount = WK_NetworkInfo.maxPlayerCount;
         }
 	}
 

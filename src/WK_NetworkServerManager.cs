@@ -121,7 +121,7 @@ public class WK_NetworkServerManager : MonoBehaviour {
 
 	  if (WK_NetworkManager.Instance != null) {
 
-		  WK_NetworkManager.Instance.networkPort = 47777;
+		  WK_NetworkManager.Instance.networkPort = WK_NetworkInfo.lanServerPort;
 
 		  foreach (NetworkConnection connections in NetworkServer.connections) {
 
