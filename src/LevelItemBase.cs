@@ -636,7 +636,7 @@ public class LevelItemBase : NetworkBehaviour {
 
 	protected static void InvokeCmdCmd_StartAnimation(NetworkBehaviour obj, NetworkReader reader) {
 		if (!NetworkServer.active) {
-			Debug.LogError((object)"Command Cmd_StartAnimation called on client.");
+			Debug.LogError("Command Cmd_StartAnimation called on client.");
 			return;
 		}
 		((LevelItemBase)obj).Cmd_StartAnimation(reader.ReadVector3(), reader.ReadVector3(), reader.ReadVector3(), reader.ReadBoolean());
@@ -644,7 +644,7 @@ public class LevelItemBase : NetworkBehaviour {
 
 	protected static void InvokeCmdCmd_SetInactive(NetworkBehaviour obj, NetworkReader reader) {
 		if (!NetworkServer.active) {
-			Debug.LogError((object)"Command Cmd_SetInactive called on client.");
+			Debug.LogError("Command Cmd_SetInactive called on client.");
 			return;
 		}
 		((LevelItemBase)obj).Cmd_SetInactive();
@@ -652,7 +652,7 @@ public class LevelItemBase : NetworkBehaviour {
 
 	public void CallCmd_StartAnimation(Vector3 racerPos, Vector3 racerForward, Vector3 racerVelocity, bool forward) {
 		if (!NetworkClient.active) {
-			Debug.LogError((object)"Command function Cmd_StartAnimation called on server.");
+			Debug.LogError("Command function Cmd_StartAnimation called on server.");
 			return;
 		}
 		// A host client runs the command directly instead of sending it over the network.
@@ -674,7 +674,7 @@ public class LevelItemBase : NetworkBehaviour {
 
 	public void CallCmd_SetInactive() {
 		if (!NetworkClient.active) {
-			Debug.LogError((object)"Command function Cmd_SetInactive called on server.");
+			Debug.LogError("Command function Cmd_SetInactive called on server.");
 			return;
 		}
 		if (base.isServer) {
@@ -691,7 +691,7 @@ public class LevelItemBase : NetworkBehaviour {
 
 	protected static void InvokeRpcRpc_TransferIntoHand(NetworkBehaviour obj, NetworkReader reader) {
 		if (!NetworkClient.active) {
-			Debug.LogError((object)"RPC Rpc_TransferIntoHand called on server.");
+			Debug.LogError("RPC Rpc_TransferIntoHand called on server.");
 			return;
 		}
 		((LevelItemBase)obj).Rpc_TransferIntoHand(reader.ReadNetworkId());
@@ -699,7 +699,7 @@ public class LevelItemBase : NetworkBehaviour {
 
 	protected static void InvokeRpcRpc_StartAnimation(NetworkBehaviour obj, NetworkReader reader) {
 		if (!NetworkClient.active) {
-			Debug.LogError((object)"RPC Rpc_StartAnimation called on server.");
+			Debug.LogError("RPC Rpc_StartAnimation called on server.");
 			return;
 		}
 		((LevelItemBase)obj).Rpc_StartAnimation(reader.ReadVector3(), reader.ReadVector3(), reader.ReadVector3(), reader.ReadBoolean());
@@ -707,7 +707,7 @@ public class LevelItemBase : NetworkBehaviour {
 
 	protected static void InvokeRpcRpc_SetInactive(NetworkBehaviour obj, NetworkReader reader) {
 		if (!NetworkClient.active) {
-			Debug.LogError((object)"RPC Rpc_SetInactive called on server.");
+			Debug.LogError("RPC Rpc_SetInactive called on server.");
 			return;
 		}
 		((LevelItemBase)obj).Rpc_SetInactive();
@@ -715,7 +715,7 @@ public class LevelItemBase : NetworkBehaviour {
 
 	public void CallRpc_TransferIntoHand(NetworkInstanceId netID) {
 		if (!NetworkServer.active) {
-			Debug.LogError((object)"RPC Function Rpc_TransferIntoHand called on client.");
+			Debug.LogError("RPC Function Rpc_TransferIntoHand called on client.");
 			return;
 		}
 		NetworkWriter writer = new NetworkWriter();
@@ -729,7 +729,7 @@ public class LevelItemBase : NetworkBehaviour {
 
 	public void CallRpc_StartAnimation(Vector3 racerPos, Vector3 racerForward, Vector3 racerVelocity, bool forward) {
 		if (!NetworkServer.active) {
-			Debug.LogError((object)"RPC Function Rpc_StartAnimation called on client.");
+			Debug.LogError("RPC Function Rpc_StartAnimation called on client.");
 			return;
 		}
 		NetworkWriter writer = new NetworkWriter();
@@ -746,7 +746,7 @@ public class LevelItemBase : NetworkBehaviour {
 
 	public void CallRpc_SetInactive() {
 		if (!NetworkServer.active) {
-			Debug.LogError((object)"RPC Function Rpc_SetInactive called on client.");
+			Debug.LogError("RPC Function Rpc_SetInactive called on client.");
 			return;
 		}
 		NetworkWriter writer = new NetworkWriter();
