@@ -41,7 +41,7 @@ public sealed class BatteryTiger : BaseAward
         if (fillLevelAfterUse == null)
         {
             Debug.Log("Did not achieve " + this.awardName);
-            return -1;
+            return NOTACHIEVED;
         }
         for (int i = 0; i < fillLevelAfterUse.Count; i++)
         {
@@ -62,6 +62,6 @@ public sealed class BatteryTiger : BaseAward
             lastFillLevel = fillLevelAfterUse[i];
         }
 
-        return filledCount == 0 ? -1 : filledCount;
+        return filledCount == 0 ? NOTACHIEVED : filledCount;
     }
 }

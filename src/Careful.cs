@@ -16,7 +16,7 @@ public sealed class Careful : BaseAward
     /// </summary>
     public override int Check()
     {
-        int result = -1;
+        int result = NOTACHIEVED;
         if (fallCount == 0)
         {
             result = 10;
@@ -33,7 +33,7 @@ public sealed class Careful : BaseAward
             }
         }
 
-        Debug.Log((result != -1) ? "Received " + this.awardName + " award" : "Did not achieve " + this.awardName);
+        Debug.Log((result != NOTACHIEVED) ? "Received " + this.awardName + " award" : "Did not achieve " + this.awardName);
         return result;
     }
 

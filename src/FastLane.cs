@@ -28,7 +28,7 @@ public sealed class FastLane : BaseAward
         if(this.placeChange == null)
         {
             Debug.Log("Did not achieve " + this.awardName);
-            return -1;
+            return NOTACHIEVED;
         }
         for (int i = 0; i < this.placeChange.Count; i++)
         {
@@ -64,7 +64,7 @@ public sealed class FastLane : BaseAward
         }
 
         Debug.Log("Did not achieve " + this.awardName);
-        return -1;
+        return NOTACHIEVED;
     }
 
     private List<PlaceChange>  placeChange;

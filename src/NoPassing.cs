@@ -17,7 +17,7 @@ public sealed class NoPassing : BaseAward
         if (this.placeChange == null)
         {
             Debug.Log("Did not achieve " + this.awardName);
-            return -1;
+            return NOTACHIEVED;
         }
         for (int i = 0; i < this.placeChange.Count; i++)
         {
@@ -29,7 +29,7 @@ public sealed class NoPassing : BaseAward
             }
         }
         Debug.Log("Did not achieve " + this.awardName);
-        return -1;
+        return NOTACHIEVED;
     }
 
     private List<FastLane.PlaceChange> placeChange;

@@ -153,7 +153,7 @@ public class ScoreVO
         BaseAward[] baseAwards = awardLayer.GetAwards(awardValues);
         for (int i = 0; i < baseAwards.Length; i++)
         {
-            if (baseAwards[i].FinalScore != -1)
+            if (baseAwards[i].FinalScore != BaseAward.NOTACHIEVED)
             {
                 // Adds to the static wonAwards counter every time a ScoreVO is built.
                 AwardLayer.wonAwards++;

@@ -13,6 +13,6 @@ public sealed class Target : BaseAward
     public override int Check()
     {
         Debug.LogWarning("NOT YET IMPLEMENTED, DONT USE " + base.GetType().ToString());
-        return -1;
+        return NOTACHIEVED;
     }
 }
