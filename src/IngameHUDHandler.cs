@@ -1114,8 +1114,7 @@ public class IngameHUDHandler : MonoBehaviour
 	/// </summary>
 	public bool TouchHUDButton(Touch _touch)
 	{
-		Vector3 position = Vector3.zero;
-		position = _touch.position;
+		Vector3 position = _touch.position;
 		// In split-screen the right player's touches are shifted left by half the screen, so both
 		// halves map onto the same 0..half-width range.
 		if (WK_NetworkInfo.isSplitscreenGame && !_leftScreen)

@@ -209,8 +209,7 @@ public class WK_StartScreenManager : MonoBehaviour{
 			// Collects the first child of each wheel transform, not the wheel transform itself.
 			allWheels.Add(wheels[z].GetChild(0));
 		}
-		RacerAnimationManager raceAni = null;
-		raceAni = racer.GetComponent<RacerAnimationManager>();
+		RacerAnimationManager raceAni = racer.GetComponent<RacerAnimationManager>();
 		raceAni.Init();
 		raceAni.menuStartScreen();
 		// Forces a high speed so the kart and driver show their driving pose straight away.
