@@ -102,7 +102,8 @@ public class RacerControllerUserInput : RacerController
 
 	private void ChangeToAnotherGamepad (InputDevice device)
 	{
-		if(WonderSingleton<GamepadPlayerMapper>.Instance.GetPlayerForCurrentActiveGamepad() == null)
+		GamepadPlayerMapper.PlayerGamePad newPlayerGamePad = WonderSingleton<GamepadPlayerMapper>.Instance.GetPlayerForCurrentActiveGamepad();
+		if(newPlayerGamePad == null)
 		{
 			return;
 		}
@@ -110,7 +111,7 @@ public class RacerControllerUserInput : RacerController
 		// The old pad gives back its action set before a fresh set is built and mapped for the new
 		// device.
 		playerGamePad.Return(racerActions);
-		playerGamePad = WonderSingleton<GamepadPlayerMapper>.Instance.GetPlayerForCurrentActiveGamepad();
+		playerGamePad = newPlayerGamePad;
 
 		racerActions = new TR_Racer_PlayerActionSet();
 		racerActions.Device = playerGamePad.Gamepad;
