@@ -179,11 +179,7 @@ public class TransformBouncer : MonoBehaviour
 	{
 		doneFading = finished;
 		ScaleIn();
-		if (!enabled)
-		{
-			doneFading = null;
-			if (finished != null) finished();
-		}
+		FinishIfAtRest();
 	}
 	
 	/// <summary>Scales Out.</summary>
@@ -192,10 +188,17 @@ public class TransformBouncer : MonoBehaviour
 	{
 		doneFading = finished;
 		ScaleOut();
-		if (!enabled)
+		FinishIfAtRest();
+	}
+
+	/// <summary>A scaling that did not start, as the scale is already there, finishes at once.</summary>
+	void FinishIfAtRest()
+	{
+		if (!enabled && doneFading != null)
 		{
+			Action finished = doneFading;
 			doneFading = null;
-			if (finished != null) finished();
+			finished();
 		}
 	}
 
