@@ -250,12 +250,9 @@ namespace Ralrenix
 				dataList[ i ] = d;
 			}
 
-			for (int i = touchObjects.Count - 1; i >= 0; i--)
+			foreach (TouchObject touchObject in touchObjects)
 			{
-				if (touchObjects[ i ] == null)
-					touchObjects.RemoveAt( i );
-				else
-					touchObjects[ i ].data.state = 0;
+				touchObject.data.state = 0;
 			}
 		}
 		#endregion
