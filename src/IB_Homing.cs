@@ -7,7 +7,6 @@ public class IB_Homing : ItemBehaviour {
     public TargetingType targeting;
     public TargetingType targetingForKO;
 
-    private Transform target;
     public bool lockTarget = true;
     public float targetUpdateTime = 0.2f;
     private float currentAlpha;
@@ -62,7 +61,6 @@ public class IB_Homing : ItemBehaviour {
             fabg.enabled = true;
         }
         UpdateTarget();
-        target = targetRacer.Tr;
         AIWaypoint nextPoint = null;
         currentPoint = new AIWaypoint.FollowPoint();
         if (forward) {
