@@ -40,6 +40,8 @@ public class DeviceInfo : MonoBehaviour
 
 				if(PlayerPrefs.HasKey(deviceTargetStrengthPath))
 					_i.currentTargetStrength = (StrengthType)PlayerPrefs.GetInt(deviceTargetStrengthPath);
+				else
+					_i.currentTargetStrength = Application.platform == RuntimePlatform.IPhonePlayer ? _i.IOSStrength() : _i.AndroidStrength();
 			}
 			return _i;
 		}

@@ -87,6 +87,9 @@ public abstract class EngineTest : IDisposable
         Engine.ThrowOnError = false;
         Engine.Reset();
         ForgetGameStatics();
+        // Tests that set the device put back the stand-in's default one.
+        Application.platform = RuntimePlatform.LinuxPlayer;
+        SystemInfo.processorCount = Environment.ProcessorCount;
         try { Directory.Delete(dataPath, true); } catch (IOException) { }
     }
 }

@@ -95,6 +95,9 @@ public class ServiceTests : EngineTest
     [Fact]
     public void A_tracked_race_raises_the_quality_target_and_saves_the_device_fps()
     {
+        // A fresh install on an Android device that the check ranks medium.
+        Application.platform = RuntimePlatform.Android;
+        SystemInfo.processorCount = 4;
         DeviceInfo.instance.StartNewGameToTrack(Setup(RaceSetupVO.GameMode.SingleMatch));
         Engine.RunSeconds(31f);
         // The round is evaluated when the kept object is torn down as the app quits; the next start reads it.
@@ -113,6 +116,8 @@ public class ServiceTests : EngineTest
     [Fact]
     public void Only_long_unpaused_single_races_move_the_quality_target()
     {
+        Application.platform = RuntimePlatform.Android;
+        SystemInfo.processorCount = 4;
         DeviceInfo.instance.StartNewGameToTrack(Setup(RaceSetupVO.GameMode.TimeTrial));
         Engine.RunSeconds(31f);
         Object.Destroy(DeviceInfo.instance.gameObject);
@@ -134,11 +139,13 @@ public class ServiceTests : EngineTest
     public void The_graphics_preset_follows_the_device_strength()
     {
         GraphicsSetup g = GraphicsSetup.instance;
-        // A fresh install starts at the medium target.
+        // A fresh install on a weak Android device (2 cores) starts at the slow target.
+        Application.platform = RuntimePlatform.Android;
+        SystemInfo.processorCount = 2;
         DeviceInfo.instance.UpdateQualitySettings();
-        Assert.Equal((true, false, GraphicsSetup.QualitySetting.medium, 0), (g.UseShadows, g.UseFog, g.ParticleEffects, QualitySettings.antiAliasing));
+        Assert.Equal((false, false, GraphicsSetup.QualitySetting.low, 0), (g.UseShadows, g.UseFog, g.ParticleEffects, QualitySettings.antiAliasing));
 
-        // The next start reads the saved target, and the preset follows it.
+        // The next start reads the saved target, whatever the device, and the preset follows it.
         Object.Destroy(DeviceInfo.instance.gameObject);
         Engine.Step();
         PlayerPrefs.SetInt("info_deviceTargetStrength", (int)DeviceInfo.StrengthType.slow);

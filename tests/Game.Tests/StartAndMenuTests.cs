@@ -14,17 +14,10 @@ public class StartAndMenuTests : EngineTest
         // The app starts again on a strong Android device: the medium tier.
         Application.platform = RuntimePlatform.Android;
         SystemInfo.processorCount = 4;
-        try
-        {
-            Spawn<LoadStartScreen>();
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Startscreen", 300));
-            Assert.Equal(GraphicsSetup.QualitySetting.medium, GraphicsSetup.instance.ParticleEffects);
-            Assert.True(Profile.IsProfileLoaded);
-            Assert.Equal("ANNA", Profile.LoadedProfile.PlayerName);
-        }
-        finally
-        {
-            Application.platform = RuntimePlatform.LinuxPlayer;
-        }
+        Spawn<LoadStartScreen>();
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Startscreen", 300));
+        Assert.Equal(GraphicsSetup.QualitySetting.medium, GraphicsSetup.instance.ParticleEffects);
+        Assert.True(Profile.IsProfileLoaded);
+        Assert.Equal("ANNA", Profile.LoadedProfile.PlayerName);
     }
 }
