@@ -13,11 +13,11 @@ public class WK_CupRankingMenu : WK_RankingMenu
     }
 
     /// <summary>
-    /// Cup results are saved only for offline games with a loaded profile.
+    /// Cup results are saved only for the main racer, in offline games with a loaded profile.
     /// </summary>
     private void SetProfileData(Racer racer)
     {
-        if (WK_NetworkInfo.isNetworkGame)
+        if (WK_NetworkInfo.isNetworkGame || racer != Racer.mainRacer)
             return;
 
         if (!Profile.IsProfileLoaded)

@@ -372,8 +372,8 @@ public class AfterRaceTests : EngineTest
     {
         Profile.PlayerProfile ann = Profile.CreateAccount("Ann");
         Race(RaceSetupVO.GameMode.Cup, track: 3);
-        // The cup's last race: Bot wins it, but Ann leads the cup on points.
-        Racer bot = CupRacer("Bot", 21, 6, type: RacerTypes.panda);
+        // The cup's last race: Bot wins it and has more stars, but Ann leads the cup on points.
+        Racer bot = CupRacer("Bot", 21, 10, type: RacerTypes.panda);
         Racer me = CupRacer("Ann", 30, 9, human: true);
         Racer slow = CupRacer("Slow", 0, 0, type: RacerTypes.robot);
         Finish(bot, 80f);
@@ -384,7 +384,7 @@ public class AfterRaceTests : EngineTest
         Engine.Step();
         string[] rows = new string[3];
         for (int i = 0; i < 3; i++) rows[i] = string.Join(" ", Labels(cup, "Rows/Grid/Row" + i + "/", "PlayerName", "Score", "Stars"));
-        Assert.Equal(new[] { "Ann 37 11", "Bot 31 9", "Slow 5 1" }, rows);
+        Assert.Equal(new[] { "Ann 37 11", "Bot 31 13", "Slow 5 1" }, rows);
 
         GameObject canvas = new GameObject("HUD");
         canvas.AddComponent<Canvas>();
@@ -397,7 +397,10 @@ public class AfterRaceTests : EngineTest
         Assert.Equal(new[] { "Slow", "", "-" }, Labels(podium, "Podium/", "third/Text", "fourth/Text", "fourth/Stars/Points"));
         Assert.Equal("girl model(Clone)", podium.transform.Find("Podium/Socket0").GetChild(0).name);
         Assert.Equal("panda model(Clone)", podium.transform.Find("Podium/Socket1").GetChild(0).name);
-        Assert.Equal(CupData.Trophy.Gold, Saved(ann).GetGlobalRaceData.CupBySpeedAndID(RaceSpeed.ccm100, 0).WonTrophy);
+        CupData saved = Saved(ann).GetGlobalRaceData.CupBySpeedAndID(RaceSpeed.ccm100, 0);
+        Assert.Equal(CupData.Trophy.Gold, saved.WonTrophy);
+        // Ann's own 11 stars are her record, not Bot's 13.
+        Assert.True(saved.SetStars(12));
     }
 
     [Fact]
