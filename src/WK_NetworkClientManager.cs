@@ -16,20 +16,22 @@ public class WK_NetworkClientManager:MonoBehaviour {
 
         WK_NetworkManager.onClientConnected += OnConnectionSucceeded;
         WK_NetworkManager.onClientDisconnect += onConnectionLost;
+        WK_NetworkManager.onFailedToConnect += OnConnectionFailed;
         WK_NetworkManager.onNetworkShutdown += OnShutdown;
     }
 
     private void OnShutdown() {
         WK_NetworkManager.onClientConnected -= OnConnectionSucceeded;
         WK_NetworkManager.onClientDisconnect -= onConnectionLost;
+        WK_NetworkManager.onFailedToConnect -= OnConnectionFailed;
         WK_NetworkManager.onNetworkShutdown -= OnShutdown;
 
         Destroy(this);
     }
 
     public void ConnectLocallyTo(WK_NetworkInfo.Game game) {
-        // Ignores repeat calls until the connection succeeds or is lost, so only one move runs at
-        // a time.
+        // Ignores repeat calls until the connection succeeds, fails or is lost, so only one move runs
+        // at a time.
         if(_tryingToConnect) { return; }
         _tryingToConnect = true;
         // A host first sends its players on to the target game and stops its own server before
@@ -65,6 +67,10 @@ public class WK_NetworkClientManager:MonoBehaviour {
     }
 
     private void OnConnectionSucceeded(NetworkConnection conn) {
+        _tryingToConnect = false;
+    }
+
+    private void OnConnectionFailed() {
         _tryingToConnect = false;
     }
 
