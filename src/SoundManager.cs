@@ -322,8 +322,7 @@ public class SoundManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Stops every source but leaves sourceByLooptype filled, so PlayLoop ignores those types until
-    /// StopLoop removes them.
+    /// Stops every loop source and forgets which loop type played where.
     /// </summary>
     public void StopAllLoops()
     {
@@ -336,6 +335,7 @@ public class SoundManager : MonoBehaviour
         {
             source.Stop();
         }
+        sourceByLooptype.Clear();
     }
     #endregion
 
