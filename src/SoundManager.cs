@@ -137,6 +137,10 @@ public class SoundManager : MonoBehaviour
         clip.name = sound.ToString();
         if (source == null)
         {
+            if (audioSource != null)
+            {
+                audioSource.clip = clip;
+            }
             PlayGlobalOneshot(clip, menuSoundVolume);
         }
         else

@@ -46,6 +46,14 @@ public class ServiceTests : EngineTest
         Assert.Equal((new Vector3(1, 2, 3), clip, 0.5f, 1.5f), (point.transform.position, pointSource.clip, pointSource.volume, pointSource.pitch));
         Engine.RunSeconds(0.6f);
         Assert.False(point.gameObject.activeSelf);
+
+        // A menu sound is known to play until its clip ends.
+        sound.mapper.GetClip(Sounds.MenuSounds.alertAchieved).length = 0.5f;
+        sound.PlayMenuSound(Sounds.MenuSounds.alertAchieved);
+        Assert.True(sound.IsMenuSoundPlaying(Sounds.MenuSounds.alertAchieved));
+        Assert.False(sound.IsMenuSoundPlaying(Sounds.MenuSounds.click));
+        Engine.RunSeconds(0.6f);
+        Assert.False(sound.IsMenuSoundPlaying(Sounds.MenuSounds.alertAchieved));
     }
 
     [Fact]
@@ -88,6 +96,11 @@ public class ServiceTests : EngineTest
         Assert.Equal(1, playing());
         sound.PlayLoop(Sounds.LoopSounds.lastPlayer);
         Assert.Equal(2, playing());
+
+        // After all loops stop (a round reset), a loop type plays again.
+        sound.StopAllLoops();
+        sound.PlayLoop(Sounds.LoopSounds.lastPlayer);
+        Assert.Equal(1, playing());
     }
 
     // ---- 38. device FPS tracking and graphics presets ----

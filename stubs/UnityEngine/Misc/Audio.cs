@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: audio components and clips (nothing is heard; the play state is kept).
+// Stand-in for the Unity engine: audio components and clips (nothing is heard; the play state is kept, a one-shot's until its clip ends).
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -17,13 +17,14 @@ namespace UnityEngine
         public float spatialBlend;
         public bool spatialize;
         [SerializeField] bool playing;
+        float oneShotsEnd;
 
-        public bool isPlaying { get { return playing; } }
+        public bool isPlaying { get { return playing || Time.realtimeSinceStartup < oneShotsEnd; } }
 
         public void Play() { playing = true; }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
-        public void Stop() { playing = false; time = 0f; }
+        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { oneShotsEnd = Mathf.Max(oneShotsEnd, Time.realtimeSinceStartup + clip.length); }
+        public void Stop() { playing = false; time = 0f; oneShotsEnd = 0f; }
         public void Pause() { playing = false; }
     }
 
